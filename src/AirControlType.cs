@@ -1,0 +1,11 @@
+using UnityEngine;
+using Sirenix.OdinInspector;
+
+public enum AirControlType
+{
+    Additive,
+
+    Steering,
+
+    Override
+}

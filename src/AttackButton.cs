@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum AttackButton
+{
+	None,
+	XAttackInput,
+	YAttackInput,
+	BAttackInput
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum DialogueActionOnExit
+{
+    NEXT_INTERACTION,
+    LAUNCH_GAME
+}

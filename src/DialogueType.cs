@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum DialogueType
+{
+    ON_TRIGGER,
+    ON_BUTTON
+}

@@ -1,0 +1,7 @@
+public enum Difficulty
+{
+    TUTORIAL,
+    EASY,
+    MEDIUM,
+    HARD
+}

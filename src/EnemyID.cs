@@ -1,0 +1,10 @@
+public enum EnemyID
+{
+    ENEMY_KOOPA,
+    ENEMY_SKELETON,
+    ENEMY_BIRD,
+    ENEMY_3WAY,
+    ENEMY_FLAIL_KNIGHT,
+    ENEMY_TURRET,
+    ENEMY_DESTROYABLE,
+}

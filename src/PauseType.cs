@@ -1,0 +1,5 @@
+public enum PauseType
+{
+    PAUSE_MENU,
+    BUTTON_CONFIG,
+}

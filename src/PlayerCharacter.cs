@@ -1,0 +1,8 @@
+public enum PlayerCharacter
+{
+    basicCharacter_,
+    jumpingCharacter_,
+    quickCharacter_,
+    random_,
+    weakling_
+}

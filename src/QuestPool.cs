@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public struct QuestPool
+{
+    public Quest[] questsPool;
+}

@@ -1,0 +1,6 @@
+public enum QuestTreatment
+{
+    RANDOM,
+    STRICT_RANDOM,
+    HIERARCHY
+}

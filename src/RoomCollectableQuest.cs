@@ -1,0 +1,53 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Quest/Room Collectables")]
+public class RoomCollectableQuest : Quest
+{
+    [Header("Room Collectables Quest")]
+    public int amount;
+    private int leftAmount;
+    private int realAmount;
+
+    public override void Start()
+    {
+        base.Start();
+        leftAmount = 0;
+        float multiplier = GameManager.Instance.questManager.palier < GameManager.Instance.questManager.questDifficulties.Length ?
+            GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.palier] :
+            GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.questDifficulties.Length - 1];
+        realAmount = Mathf.FloorToInt(amount * multiplier);
+        EventManager.StartListening(EventName.EVENT_QUEST_COLLECTABLE_ROOM_CLEARED, UpdateMe);
+
+        GameManager.Instance.levelManager.collectableActivated = true;
+    }
+
+    void UpdateMe(params object[] parameters)
+    {
+        ++leftAmount;
+        if (leftAmount < realAmount)
+        {
+            EventManager.TriggerEvent(EventName.EVENT_QUEST_UPDATED, GameManager.Instance.gameObject, this);
+        }
+        else
+        {
+            GameManager.Instance.questManager.QuestCompleted();
+        }
+    }
+
+    public override bool IsComplete()
+    {
+        return leftAmount >= realAmount;
+    }
+
+    public override void Finish()
+    {
+        EventManager.StopListening(EventName.EVENT_QUEST_COLLECTABLE_ROOM_CLEARED, UpdateMe);
+        EventManager.TriggerEvent(EventName.EVENT_QUEST_COLLECTABLE_OVER, GameManager.Instance.gameObject);
+        GameManager.Instance.levelManager.collectableActivated = false;
+    }
+
+    public override Vector2 GetCompletion()
+    {
+        return new Vector2(leftAmount, realAmount);
+    }
+}

@@ -1,0 +1,6 @@
+public enum StartMainState
+{
+    MAIN,
+    GAMEOVER,
+    VICTORY
+}

@@ -1,0 +1,7 @@
+public enum WeaponAttacks
+{
+    None,
+    Sword,
+    Spear,
+    Boomerang
+}

@@ -1,0 +1,4 @@
+public enum WeaponsName
+{
+    Open, Locked, Sword, Spear, Boomerang, Bomb, Claymore, Hammer, Omnislash, Orb, Cane, Totem, Random
+}
