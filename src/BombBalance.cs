@@ -9,7 +9,7 @@ using Sirenix.OdinInspector;
 /// One preset throw for NUMERIC reading, pairing a ball prefab with its impulse strength.
 /// </summary>
 [System.Serializable]
-public struct NumericPush
+public partial struct NumericPush
 {
     [PreviewField]
     public GameObject myBall;

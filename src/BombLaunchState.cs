@@ -49,7 +49,7 @@ public class BombLaunchState : StateMachineBehaviour
         _dir = (animator.transform.right.x * 0.1f + animator.GetFloat("Joystick X")) >= 0 ? 1 : -1;
 
         Vector2 imp = Vector2.zero;
-        if (MyBalance.AxisType == AxisRead.NOT_ANALOG)
+        if (MyBalance.AxisType == AxisRead.NUMERIC)
         {
                 for (int i = MyBalance.MyBombNumerics.Length - 1; i >= 0; i--)
                 {

@@ -52,7 +52,7 @@ public class Character : MonoBehaviour
         {
             MyHelpPopup.SetActive(true);
         }
-        else if(MyTriggers[_currentIndex].Type == DialogueType.ON_ENTER)
+        else if(MyTriggers[_currentIndex].Type == DialogueType.ON_TRIGGER)
         {
             MyCinematique.Setup(MyTriggers[_currentIndex].Dialogues, MyTriggers[_currentIndex].Animations, MyTriggers[_currentIndex].ChoicePosition, MyTriggers[_currentIndex].ChoiceChangePosition, MyTriggers[_currentIndex].ActionsOnExit);
         }

@@ -61,8 +61,8 @@ public class GameManager : MonoBehaviour
 
         if (useSave && restartSave)
         {
-            SaveManager.DeleteData("map");
-            SaveManager.DeleteData("score");
+            SaveManager.DeleteData("map.dat");
+            SaveManager.DeleteData("score.dat");
         }
         levelManager.myMapData = useSave ? SaveManager.LoadData("map.dat", new MapData()) : new MapData();
 

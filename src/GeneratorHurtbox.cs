@@ -37,7 +37,7 @@ public class GeneratorHurtbox : MonoBehaviour
 
                     // HitboxType and DAMAGE are passed to Bitwise.Contains as ints, and on a true
                     // result the hitbox's weapon and attack go to DestroyMe.
-                    if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitBoxType.DAMAGE))
+                    if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.DAMAGE))
                     {
                         _generator.DestroyMe(playerHitbox.HitboxProperty.MyWeapon, playerHitbox.HitboxProperty.MyAttack);
                     }

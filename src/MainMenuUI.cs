@@ -147,6 +147,7 @@ public class MainMenuUI : MonoBehaviour {
     private void Initialize(Difficulty difficulty)
     {
         GameManager.Instance.scoringManager.Initialize(diffDic[difficulty].scoreModifier, difficulty);
+        GameManager.Instance.actualDifficulty = (int)difficulty;
         GameManager.Instance.questManager.questDifficulties = diffDic[difficulty].questModifier;
         GameManager.Instance.questManager.maxPalier = diffDic[difficulty].maxPalier;
     }

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System;
 
-[Serializable]
-public struct NumericPush
+public partial struct NumericPush
 {
     [Space]
     public float TimeRequired;

@@ -13,7 +13,7 @@ using Sirenix.OdinInspector;
 /// Possibilities field below holds a single copy.
 /// </summary>
 [System.Serializable]
-public struct PossibilitiesStruct
+public partial struct PossibilitiesStruct
 {
     [ToggleLeft]
     public bool Ground;

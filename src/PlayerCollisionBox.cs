@@ -21,7 +21,7 @@ public class PlayerCollisionBox : MonoBehaviour {
             if(trigger.MyType == DialogueType.ON_BUTTON)
             {
                 MyPlayerInputs.TalkTarget = trigger.MyCharacter;
-            } else if(trigger.MyType == DialogueType.ON_TOUCH)
+            } else if(trigger.MyType == DialogueType.ON_TRIGGER)
             {
                 MyPlayerGlobal.Surprised();
             }

@@ -73,7 +73,7 @@ public class PlayerInventory : MonoBehaviour
 				if (Inventory[i] == WeaponsName.Random)
 				{
 					// Random.Range over ints excludes its upper bound, so the index is 0, 1 or 2.
-					Inventory[i] = (WeaponsName)baseWeap[Random.Range(0, baseWeap.Length)];
+					Inventory[i] = (WeaponsName)baseWeap[UnityEngine.Random.Range(0, baseWeap.Length)];
 				}
 			}
 		}
@@ -101,6 +101,7 @@ public class PlayerInventory : MonoBehaviour
 	public void ChangeInventory(WeaponsName[] inventory)
 	{
 		Inventory = inventory;
+		OrbCheck();
 		// A slot that is not the zeroth enum value counts as a held weapon and resets that
 		// button's cooldown to one. The array needs at least two slots.
 		if (Inventory[1] != 0)
@@ -210,6 +211,10 @@ public class PlayerInventory : MonoBehaviour
 			if (Inventory[2] == WeaponsName.Orb)
 			{
 				_global.OrbActive.SetActive(true);
+			}
+			else
+			{
+				_global.OrbActive.SetActive(false);
 			}
 		}
 		else

@@ -1,8 +1,7 @@
 using Sirenix.OdinInspector;
 using System;
 
-[Serializable]
-public struct PossibilitiesStruct
+public partial struct PossibilitiesStruct
 {
     public bool OverrideInventory;
 

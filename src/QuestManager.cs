@@ -43,7 +43,7 @@ public class QuestManager : MonoBehaviour {
     {
         _completedQuests = new List<Quest>();
         palier = 0;
-        foreach (Quest quest in actualQuests) quest.Finish();
+        foreach (Quest quest in actualQuests) if (quest != null) quest.Finish();
         actualQuests = new Quest[3];
         _tree = tree;
         NewLevel();
@@ -83,7 +83,7 @@ public class QuestManager : MonoBehaviour {
         }
         else
         {
-            if (_tree.levels[palier].myProcess == QuestTreatment.FREE_CHOICE)
+            if (_tree.levels[palier].myProcess == QuestTreatment.RANDOM)
             {
                 List<Quest> pool = _tree.fillerQuests.ToList<Quest>();
                 foreach(Quest quest in _tree.levels[palier].myQuest)

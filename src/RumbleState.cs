@@ -12,14 +12,14 @@ public class RumbleState : StateMachineBehaviour
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        GameManager.Instance.rumbleManager.DoRumble(name, rumbleValue, hasDuration ? duration: -1);
+        GameManager.Instance.rumbleManager.DoRumble(rumbleName, rumbleValue, hasDuration ? duration: -1);
     }
 
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         if (!hasDuration)
         {
-            GameManager.Instance.rumbleManager.KillRumble(name);
+            GameManager.Instance.rumbleManager.KillRumble(rumbleName);
         }
     }
 }

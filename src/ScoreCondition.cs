@@ -10,13 +10,15 @@ public class ScoreCondition
 
     public bool CheckCondition()
     {
-        foreach (int i in Enum.GetValues(typeof(CharacterCondition)))
+        Array characters = Enum.GetValues(typeof(CharacterCondition));
+        Array difficulties = Enum.GetValues(typeof(DifficultyCondition));
+        for (int i = 0; i < characters.Length; i++)
         {
-            if (Bitwise.Contains((int)characterCondition, i))
+            if (Bitwise.Contains((int)characterCondition, (int)characters.GetValue(i)))
             {
-                foreach (int j in Enum.GetValues(typeof(DifficultyCondition)))
+                for (int j = 0; j < difficulties.Length; j++)
                 {
-                    if (Bitwise.Contains((int)difficultyCondition, j) && GameManager.Instance.scoringManager.score.GetScore((PlayerCharacter)i, (Difficulty)j) <= valueCondition)
+                    if (Bitwise.Contains((int)difficultyCondition, (int)difficulties.GetValue(j)) && GameManager.Instance.scoringManager.score.GetScore((PlayerCharacter)i, (Difficulty)j) >= valueCondition)
                     {
                         return true;
                     }

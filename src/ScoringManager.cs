@@ -92,7 +92,7 @@ public class ScoringManager : MonoBehaviour {
 			case EnemyID.ENEMY_TURRET:
 				reward = turretReward;
 				break;
-			case EnemyID.ENEMY_GRUNT:
+			case EnemyID.ENEMY_KOOPA:
 				reward = gruntReward;
 				break;
 			case EnemyID.ENEMY_FLAIL_KNIGHT:

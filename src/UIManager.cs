@@ -31,7 +31,7 @@ public class UIManager : MonoBehaviour
     {
         Time.timeScale = 0;
         PauseType type = (PauseType)parameters[1];
-        if (type == PauseType.MAINPAUSE)
+        if (type == PauseType.PAUSE_MENU)
         {
             PauseMenu.SetActive(true);
         }
