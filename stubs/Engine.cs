@@ -67,6 +67,13 @@ namespace UnityEngine
         public static void Seed(int seed) { Random.InitState(seed); }
         public static string PersistentDataPath { get { return Application.persistentDataPath; } set { Application.persistentDataPath = value; } }
 
+        /// <summary>The scenes loaded now, for the host to show.</summary>
+        public static SceneManagement.Scene[] LoadedScenes()
+        {
+            return SceneManager.scenes.Values.Where(d => d.loaded && d.handle != SceneManager.DontDestroyScene.handle)
+                .Select(d => new SceneManagement.Scene(d.handle)).ToArray();
+        }
+
         /// <summary>Runs one frame of dt seconds (real time; game time is scaled by Time.timeScale).</summary>
         public static void Frame(float dt = 1f / 60f)
         {
@@ -146,8 +153,10 @@ namespace UnityEngine
         {
             Action b;
             if (sceneBuilders.TryGetValue(key, out b)) return b;
-            string name = SceneManager.NameOf(key);
-            return sceneBuilders.TryGetValue(name, out b) ? b : null;
+            string path = key.Replace('\\', '/');
+            foreach (var pair in sceneBuilders)
+                if (path.EndsWith("/" + pair.Key) || path.EndsWith("/" + pair.Key + ".unity")) return pair.Value;
+            return null;
         }
 
         internal static void Register(GameObject go)

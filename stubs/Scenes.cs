@@ -152,7 +152,7 @@ namespace UnityEngine.SceneManagement
             d.loaded = false;
             scenes.Remove(scene.handle);
             if (_active == scene.handle)
-                _active = scenes.Keys.Where(k => k != DontDestroyScene.handle).DefaultIfEmpty(NewScene("Untitled", "").handle).First();
+                _active = scenes.Keys.Where(k => k != DontDestroyScene.handle).DefaultIfEmpty(0).First();
             sceneUnloaded?.Invoke(scene);
         }
 
