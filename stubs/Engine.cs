@@ -22,7 +22,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> delayedDestroys = new List<KeyValuePair<Object, float>>();
         private static readonly List<Action> endOfFrame = new List<Action>();
         private static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
-        private static int deferDepth;
+        private static int deferDepth, holdDestroys;
         private static bool inFrame;
         internal static int frameCount;
 
@@ -52,9 +52,15 @@ namespace UnityEngine
         public static void Build(Action build)
         {
             deferDepth++;
-            try { build(); }
-            finally { deferDepth--; }
-            if (deferDepth == 0) ActivateAll();
+            holdDestroys++;
+            try
+            {
+                try { build(); }
+                finally { deferDepth--; }
+                if (deferDepth == 0) ActivateAll();
+            }
+            finally { holdDestroys--; }
+            if (!inFrame && holdDestroys == 0) FlushDestroys();
         }
 
         /// <summary>A prefab: an object outside every scene that gets no messages; Instantiate makes live copies.</summary>
@@ -132,7 +138,7 @@ namespace UnityEngine
             delayedDestroys.Clear();
             endOfFrame.Clear();
             sceneBuilders.Clear();
-            deferDepth = 0;
+            deferDepth = holdDestroys = 0;
             inFrame = false;
             frameCount = 0;
             Log.Clear();
@@ -337,7 +343,7 @@ namespace UnityEngine
         {
             if (obj is Transform) obj = ((Transform)obj).gameObject;
             if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj);
-            if (!inFrame) FlushDestroys();
+            if (!inFrame && holdDestroys == 0) FlushDestroys();
         }
 
         internal static void DestroyLater(Object obj, float at) { delayedDestroys.Add(new KeyValuePair<Object, float>(obj, at)); }
