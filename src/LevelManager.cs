@@ -261,7 +261,7 @@ public class LevelManager : MonoBehaviour {
             }
             else
             {
-                float roomMidX = (room.position.x + 1) * GameManager.Instance.levelManager.roomsWidth;
+                float roomMidX = (room.position.x + 1) * (GameManager.Instance.levelManager.roomsWidth - 2);
                 if (position.x <= roomMidX) coordinates.x = room.position.x + 0.5f;
                 else coordinates.x = room.position.x + 1.5f;
             }
@@ -276,7 +276,7 @@ public class LevelManager : MonoBehaviour {
             }
             else
             {
-                float roomMidY = -(room.position.y + 1) * GameManager.Instance.levelManager.roomsHeight;
+                float roomMidY = -(room.position.y + 1) * (GameManager.Instance.levelManager.roomsHeight - 2);
                 if (position.y >= roomMidY) coordinates.y = room.position.y + 0.5f;
                 else coordinates.y = room.position.y + 1.5f;
             }

@@ -86,7 +86,7 @@ public class MapDrawer : MonoBehaviour {
         bool isNew = true;
         foreach(MapRoomAndPrefab room in spawnedRooms)
         {
-            if(room.room == newRoom)
+            if(room.room.Equals(newRoom))
             {
                 isNew = false;
                 break;
@@ -101,7 +101,7 @@ public class MapDrawer : MonoBehaviour {
             level.myMapData.discoveredRooms.Add(newRoom);
             for(int i = 0; i < level.myMapData.waitingDoors.Count; i++)
             {
-                if(level.myMapData.waitingDoors[i].room == newRoom)
+                if(newRoom.Equals(level.myMapData.waitingDoors[i].room))
                 {
                     GameObject doorGo = GameObject.Instantiate(((level.myMapData.waitingDoors[i].dir == Direction.DIRECTION_LEFT || 
                     level.myMapData.waitingDoors[i].dir == Direction.DIRECTION_RIGHT)?(horizontalDoorPrefab):(verticalDoorPrefab)), 
@@ -131,7 +131,7 @@ public class MapDrawer : MonoBehaviour {
         bool isTherePremadeRoom = false;
         foreach(MapRoomAndPrefab r in spawnedRooms)
         {
-            if(r.room == room)
+            if(r.room.Equals(room))
             {
                 isTherePremadeRoom = true;
                 break;
@@ -228,7 +228,7 @@ public class MapDrawer : MonoBehaviour {
     {
         foreach(MapRoomAndPrefab room in spawnedRooms)
         {
-            if(room.room == level.actualPlayerRoom)
+            if(room.room.Equals(level.actualPlayerRoom))
             {
                 room.image.color = actualRoomColor;
             }
