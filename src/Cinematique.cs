@@ -21,7 +21,6 @@ public class Cinematique : MonoBehaviour
     private DialogueActionOnExit[] _actionsOnExit;
     private int _choicePosition;
     private int _choiceChangePosition;
-    private bool _tookOtherAnswer;
     private int _currentLine = -1;
 
     private bool IsPlaying
@@ -29,8 +28,8 @@ public class Cinematique : MonoBehaviour
         get { return _currentLine >= 0; }
     }
 
-    // At the line choicePosition the player picks an answer: Submit carries on with the next lines
-    // up to choiceChangePosition, Cancel (the other answer) carries on from line choiceChangePosition.
+    // At the line choicePosition the player picks an answer: Submit carries on with the next line,
+    // Cancel (the other answer) jumps to line choiceChangePosition.
     // There is a choice only when choiceChangePosition comes after choicePosition.
     public void Setup(string[] dialogues, AnimationToPlay[] animations, int choicePosition, int choiceChangePosition, DialogueActionOnExit[] actionsOnExit)
     {
@@ -39,7 +38,6 @@ public class Cinematique : MonoBehaviour
         _choicePosition = choicePosition;
         _choiceChangePosition = choiceChangePosition;
         _actionsOnExit = actionsOnExit;
-        _tookOtherAnswer = false;
 
         EventManager.TriggerEvent(EventName.EVENT_GAME_CUTSCENE_ON, gameObject);
         ShowLine(0);
@@ -53,15 +51,11 @@ public class Cinematique : MonoBehaviour
         bool hasChoice = _choiceChangePosition > _choicePosition;
         if (hasChoice && _currentLine == _choicePosition && Input.GetButtonDown("Cancel"))
         {
-            _tookOtherAnswer = true;
             ShowLine(_choiceChangePosition);
         }
         else if (Input.GetButtonDown("Submit"))
         {
-            int next = _currentLine + 1;
-            if (hasChoice && !_tookOtherAnswer && _currentLine < _choiceChangePosition && next >= _choiceChangePosition)
-                next = _dialogues.Length;
-            ShowLine(next);
+            ShowLine(_currentLine + 1);
         }
     }
 

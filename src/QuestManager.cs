@@ -53,7 +53,7 @@ public class QuestManager : MonoBehaviour {
     {
         if (palier == maxPalier)
         {
-            actualQuests[0] = bossQuest;
+            actualQuests = new Quest[] { bossQuest };
             actualQuests[0].Start();
             EventManager.TriggerEvent(EventName.EVENT_QUEST_CHANGED, this.gameObject, new object[] { actualQuests[0], 0 } );
             GameManager.Instance.soundManager.PlaySound("New Quests", newQuestSoundDelay);
@@ -207,6 +207,7 @@ public class QuestManager : MonoBehaviour {
             if (quest.IsComplete())
             {
                 complete = true;
+                _completedQuests.Add(quest);
                 quest.GetReward(GameManager.Instance.player);
                 EventManager.TriggerEvent(EventName.EVENT_QUEST_COMPLETED, this.gameObject, new object[] { quest, quest.chosenReward.name });
             }
