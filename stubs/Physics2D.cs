@@ -232,6 +232,11 @@ namespace UnityEngine
             object arg = trigger ? (object)other : new Collision2D { collider = other, otherCollider = self };
             foreach (Component c in self.gameObject.components.ToList())
                 if (c is MonoBehaviour mb && mb.enabled && !mb.destroyed) Engine.Call(c, message, arg);
+            // A child collider's collisions also reach its body's object (a compound collider).
+            Rigidbody2D body = self.attachedRigidbody;
+            if (!trigger && body != null && body.gameObject != self.gameObject)
+                foreach (Component c in body.gameObject.components.ToList())
+                    if (c is MonoBehaviour mb && mb.enabled && !mb.destroyed) Engine.Call(c, message, arg);
         }
     }
 
