@@ -18,7 +18,7 @@ public class DottedLineAnimation : MenuAnimation
     {
         _transform = GetComponent<RectTransform>();
         _transform.sizeDelta = _transform.sizeDelta.WithY(startValue);
-        _current = 0;
+        _current = startValue;
     }
 
     protected override void OnActivated()
