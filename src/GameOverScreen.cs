@@ -29,6 +29,8 @@ public class GameOverScreen : MonoBehaviour
     // Use this for initialization
     private void Start ()
     {
+        if (isVictory)
+            GameManager.Instance.scoringManager.score.SetCompletion(GameManager.Instance.scoringManager._currentCharacter, GameManager.Instance.scoringManager._currentDifficulty);
         GameManager.Instance.scoringManager.RunIsOver();
         GameManager.Instance.levelManager.SaveMap();
 

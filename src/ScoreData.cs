@@ -70,6 +70,11 @@ public class ScoreData
         return _completed[(int)character][(int)difficulty];
     }
 
+    public void SetCompletion(PlayerCharacter character, Difficulty difficulty)
+    {
+        _completed[(int)character][(int)difficulty] = true;
+    }
+
     public int GetBestScore(PlayerCharacter character)
     {
         return Mathf.FloorToInt(_highScores[(int)character].x);
