@@ -90,11 +90,6 @@ public class ScoreData
         return ConvertTime(_highScores[(int)character].y);
     }
 
-    public void SetCompletion(PlayerCharacter character, Difficulty difficulty)
-    {
-        _completed[(int)character][(int)difficulty] = true;
-    }
-
     public bool AddScore(PlayerCharacter character, Difficulty difficulty, float score, float time)
     {
         if (_scores[(int)character][(int)difficulty].x <= score)

@@ -200,7 +200,7 @@ public static class Host
         master.swipeCooldown = 0.3f;
         MainsButtons play = MainButton(menu.Main, "PLAY", menu.OpenCharacterSelect);
         MainsButtons quit = MainButton(menu.Main, "QUIT", menu.Quit);
-        play.startsSelected = play.startOnPlay = true;
+        play.startsSelected = play.startOnPlay = play.resetOnEnable = quit.resetOnEnable = true;
         play.NextAnimations = new MenuAnimation[] { quit };
         quit.onFinished.AddListener(master.StartUp);
         master.mainsButtons = new CustomButtons[] { play, quit };
