@@ -283,10 +283,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The behaviours that are running when the pass starts get the message; one switched on
+        /// during the pass waits for the next frame.</summary>
         private static void Broadcast(string message)
         {
-            foreach (Component c in AllComponents())
-                if (c is MonoBehaviour && c.started && Eligible(c)) Call(c, message);
+            foreach (Component c in AllComponents().Where(c => c is MonoBehaviour && c.started && Eligible(c)).ToList())
+                if (Eligible(c)) Call(c, message);
         }
 
         private static void RenderCameras()
