@@ -30,7 +30,7 @@ public class GroundedState : StateMachineBehaviour
     override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         _rgbd.velocity = _rgbd.velocity.WithX(animator.GetFloat("Joystick X") * (MyBalance.GroundSpeed + _upgrade.bonusGroundSpeed));
-        animator.SetFloat("GroundSpeed", Mathf.Abs((animator.GetFloat("Joystick X") * MyBalance.GroundSpeed) + _upgrade.bonusGroundSpeed));
+        animator.SetFloat("GroundSpeed", Mathf.Abs(animator.GetFloat("Joystick X") * (MyBalance.GroundSpeed + _upgrade.bonusGroundSpeed)));
     }
 
     override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
