@@ -29,7 +29,7 @@ public class MarioKoopa : MonoBehaviour
     {
         rb = GetComponent<Rigidbody2D>();
         enemy = GetComponent<Enemy>();
-        isMovingLeft = startsMovingRight;
+        isMovingLeft = !startsMovingRight;
     }
 
     // Start is called before the first frame update
@@ -65,7 +65,7 @@ public class MarioKoopa : MonoBehaviour
 
     bool CustomCast(Vector2 direction)
     {
-        var hit = Physics2D.OverlapBoxAll(rb.position + direction * transform.lossyScale.x, transform.lossyScale * 0.5f, obstacleLayer);
+        var hit = Physics2D.OverlapBoxAll(rb.position + direction * transform.lossyScale.x, transform.lossyScale * 0.5f, 0, obstacleLayer);
 
         var res = false;
 

@@ -106,7 +106,7 @@ public class WeirdSkeleton : MonoBehaviour
         }
 
         actualFireCooldown = fireCooldown;
-        bool isGoingLeft = transform.position.x < GameManager.Instance.player.transform.position.x;
+        bool isGoingLeft = transform.position.x > GameManager.Instance.player.transform.position.x;
 
         Vector2 offset = transform.position + new Vector3(isGoingLeft.ToFloat(-1, 1) * projectileSpawnOffset.x, projectileSpawnOffset.y, 0);
 
@@ -126,7 +126,7 @@ public class WeirdSkeleton : MonoBehaviour
 
     bool CustomCast(Vector2 direction)
     {
-        var hit = Physics2D.OverlapBoxAll(rb.position + direction * transform.lossyScale.x, transform.lossyScale * 0.5f, obstacleLayer);
+        var hit = Physics2D.OverlapBoxAll(rb.position + direction * transform.lossyScale.x, transform.lossyScale * 0.5f, 0, obstacleLayer);
 
         var res = false;
 
