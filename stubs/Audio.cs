@@ -15,7 +15,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
 
         /// <summary>The clips started by Play and PlayOneShot, oldest first.</summary>
         [NonSerialized] public readonly List<AudioClip> Played = new List<AudioClip>();

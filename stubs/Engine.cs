@@ -34,7 +34,6 @@ namespace UnityEngine
         public static readonly List<string> Log = new List<string>();
         /// <summary>Set when the game calls Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
-        public static bool EchoLog = false;
 
         internal class InvokeEntry
         {

@@ -100,8 +100,6 @@ namespace UnityEngine
         internal bool IsPrefab { get { return transform.root.gameObject.isPrefabRoot; } }
         internal bool IsLive { get { return !destroyed && !IsPrefab; } }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public void SetActive(bool value)
         {
             if (_active == value) return;
@@ -151,11 +149,6 @@ namespace UnityEngine
         {
             return Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return Engine.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        }
     }
 
     public class Component : Object
@@ -168,20 +161,12 @@ namespace UnityEngine
         public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
         public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
 
-        public bool CompareTag(string t) { return _gameObject.tag == t; }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-
-        /// <summary>Calls the named method on every component of this object that has it.</summary>
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (Component c in _gameObject.components.ToArray())
-                Engine.Call(c, methodName, value == null ? new object[0] : new[] { value });
-        }
     }
 
     public class Behaviour : Component
@@ -204,8 +189,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -217,11 +200,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-        public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == this && i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
@@ -263,8 +241,6 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { _until = Time.unscaledTime + time; }
         public override bool keepWaiting { get { return Time.unscaledTime < _until; } }
     }
-
-    public class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {

@@ -57,18 +57,15 @@ namespace UnityEngine
         }
 
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return Math.Sign(GetAxis(axisName)); }
         public static bool GetButton(string buttonName) { return current.Contains(buttonName); }
         public static bool GetButtonDown(string buttonName) { return current.Contains(buttonName) && !previous.Contains(buttonName); }
         public static bool GetButtonUp(string buttonName) { return !current.Contains(buttonName) && previous.Contains(buttonName); }
-        public static bool GetKey(KeyCode key) { return GetButton("key:" + key); }
         public static bool GetKeyDown(KeyCode key) { return GetButtonDown("key:" + key); }
     }
 
     public static class Application
     {
         public static string persistentDataPath { get; set; } = System.IO.Path.GetTempPath();
-        public static bool isPlaying { get { return true; } }
 
         /// <summary>The host sees the request in Engine.QuitRequested; OnApplicationQuit runs on every live behaviour.</summary>
         public static void Quit()
@@ -87,7 +84,6 @@ namespace UnityEngine
         {
             string line = level + message;
             Engine.Log.Add(line);
-            if (Engine.EchoLog) Console.WriteLine(line);
         }
 
         public static void Log(object message) { Write("", message); }
@@ -100,13 +96,8 @@ namespace UnityEngine
         private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public static void SetString(string key, string value) { values[key] = value; }
-        public static string GetString(string key, string defaultValue = "") { object v; return values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
-        public static void SetInt(string key, int value) { values[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
     }
 
     public enum CursorLockMode { None, Locked, Confined }

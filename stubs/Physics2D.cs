@@ -55,7 +55,6 @@ namespace UnityEngine
         public Vector2 velocity;
         public float mass = 1f;
         public float gravityScale = 1f;
-        public bool isKinematic;
 
         public Vector2 position
         {
@@ -68,8 +67,6 @@ namespace UnityEngine
         {
             velocity += mode == ForceMode2D.Impulse ? force / mass : force * Time.fixedDeltaTime / mass;
         }
-
-        public void MovePosition(Vector2 p) { position = p; }
     }
 
     public class Collision2D

@@ -60,15 +60,6 @@ namespace UnityEngine
             colors["_Color"] = new Color(1f, 1f, 1f, 1f);
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            floats = new Dictionary<string, float>(source.floats);
-            colors = new Dictionary<string, Color>(source.colors);
-            textures = new Dictionary<string, Texture>(source.textures);
-        }
-
         /// <summary>The main colour, the "_Color" property.</summary>
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
@@ -77,31 +68,15 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { Color v; return colors.TryGetValue(name, out v) ? v : default(Color); }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { Texture v; return textures.TryGetValue(name, out v) ? v : null; }
     }
 
-    public class Texture : Object
-    {
-        public int width { get; private set; }
-        public int height { get; private set; }
+    public class Texture : Object { }
 
-        protected Texture(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) : base(width, height) { }
-    }
+    public class Texture2D : Texture { }
 
     public class RenderTexture : Texture
     {
-        public int depth { get; private set; }
-
-        public RenderTexture(int width, int height, int depth) : base(width, height) { this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { }
     }
 
     public static class Graphics
@@ -111,7 +86,7 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
     }
 
-    /// <summary>material and sharedMaterial are the same slot: the stand-in makes no per-renderer copies.</summary>
+    /// <summary>The stand-in makes no per-renderer copy of the material.</summary>
     public class Renderer : Component
     {
         [SerializeField] private bool m_Enabled = true;
@@ -119,7 +94,6 @@ namespace UnityEngine
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public Material material { get { return m_Material; } set { m_Material = value; } }
-        public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
     }
 
     public class SpriteRenderer : Renderer
@@ -146,7 +120,6 @@ namespace UnityEngine
             Array.Copy(positions, m_Positions, Math.Min(positions.Length, m_Positions.Length));
         }
 
-        public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 

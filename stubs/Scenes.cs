@@ -10,8 +10,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }
 
@@ -27,9 +25,6 @@ namespace UnityEngine.SceneManagement
         private SceneManager.SceneData Data { get { SceneManager.SceneData d; return SceneManager.scenes.TryGetValue(handle, out d) ? d : null; } }
         public string name { get { return Data?.name; } }
         public string path { get { return Data?.path; } }
-        public bool isLoaded { get { return Data != null && Data.loaded; } }
-        public bool IsValid() { return Data != null; }
-        public int buildIndex { get { return -1; } }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -68,7 +63,6 @@ namespace UnityEngine.SceneManagement
         private static int? _creating;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
 
         internal static Scene DontDestroyScene { get; private set; }
 
@@ -82,7 +76,6 @@ namespace UnityEngine.SceneManagement
             scenes.Clear();
             pending.Clear();
             sceneLoaded = null;
-            sceneUnloaded = null;
             _nextHandle = 0;
             _creating = null;
             DontDestroyScene = NewScene("DontDestroyOnLoad", "DontDestroyOnLoad");
@@ -103,10 +96,7 @@ namespace UnityEngine.SceneManagement
             return new Scene(h);
         }
 
-        public static int sceneCount { get { return scenes.Count(s => s.Value.loaded && s.Key != DontDestroyScene.handle); } }
         public static Scene GetActiveScene() { return new Scene(_active); }
-        public static bool SetActiveScene(Scene scene) { _active = scene.handle; return true; }
-        public static Scene GetSceneByName(string name) { return new Scene(scenes.Values.FirstOrDefault(s => s.name == name && s.loaded)?.handle ?? 0); }
 
         public static void MoveGameObjectToScene(GameObject go, Scene scene) { go.transform.root.gameObject.sceneHandle = scene.handle; }
 
@@ -130,7 +120,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
 
         /// <summary>Runs at the start of a frame: what was asked in an earlier frame is done now.</summary>
         internal static void CompletePending()
@@ -153,7 +142,6 @@ namespace UnityEngine.SceneManagement
             scenes.Remove(scene.handle);
             if (_active == scene.handle)
                 _active = scenes.Keys.Where(k => k != DontDestroyScene.handle).DefaultIfEmpty(0).First();
-            sceneUnloaded?.Invoke(scene);
         }
 
         private static void Load(string key, LoadSceneMode mode)

@@ -26,8 +26,6 @@ namespace UnityEngine
     public class CanvasGroup : Component
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 }
 
@@ -42,8 +40,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction> _listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
-        public void RemoveAllListeners() { _listeners.Clear(); }
 
         /// <summary>Calls the listeners in the order they were added.</summary>
         public void Invoke()
