@@ -384,11 +384,5 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) =>
             layerName != null && layers.TryGetValue(layerName, out int l) ? l : -1;
-
-        public static string LayerToName(int layer)
-        {
-            foreach (var p in layers) if (p.Value == layer) return p.Key;
-            return "";
-        }
     }
 }
