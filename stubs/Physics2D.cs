@@ -228,13 +228,17 @@ namespace UnityEngine
         {
             if (!self || !other || !self.gameObject.activeInHierarchy) return;
             object arg = trigger ? (object)other : new Collision2D { collider = other, otherCollider = self };
-            foreach (Component c in self.gameObject.components.ToList())
-                if (c is MonoBehaviour mb && mb.enabled && !mb.destroyed) Engine.Call(c, message, arg);
+            SendTo(self.gameObject, message, arg);
             // A child collider's collisions also reach its body's object (a compound collider).
             Rigidbody2D body = self.attachedRigidbody;
             if (!trigger && body != null && body.gameObject != self.gameObject)
-                foreach (Component c in body.gameObject.components.ToList())
-                    if (c is MonoBehaviour mb && mb.enabled && !mb.destroyed) Engine.Call(c, message, arg);
+                SendTo(body.gameObject, message, arg);
+        }
+
+        private static void SendTo(GameObject go, string message, object arg)
+        {
+            foreach (Component c in go.components.ToList())
+                if (c is MonoBehaviour mb && mb.enabled && !mb.destroyed) Engine.Call(c, message, arg);
         }
     }
 

@@ -52,14 +52,7 @@ public abstract class PlayerWorld : TestWorld
     }
 
     // StartRun with these slots in the balance.
-    protected void StartRunWith(params WeaponsName[] inventory)
-    {
-        BootMenu();
-        Host.Balance.Inventory = inventory;
-        Game.playerToInstantiate = Host.PlayerPrefab;
-        Object.FindObjectOfType<MainMenuUI>().Play("EASY");
-        Engine.Frames(20);
-    }
+    protected void StartRunWith(params WeaponsName[] inventory) => StartRun(beforePlay: () => Host.Balance.Inventory = inventory);
 
     protected static T State<T>(Action<T> set = null) where T : StateMachineBehaviour
     {

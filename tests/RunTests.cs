@@ -94,12 +94,11 @@ public class RunTests : TestWorld
     [Fact]
     public void Camera_FollowsThePlayerOutsideItsDeadZoneAndStopsAtTheRoomEdge()
     {
-        BootMenu();
-        Host.Layout.sceneNodes[0].size = RoomSize.ROOM_SIZE_2x1;
-        Host.Layout.sceneNodes[1].position = new Vector2(2, 0);
-        Game.playerToInstantiate = Host.PlayerPrefab;
-        Object.FindObjectOfType<MainMenuUI>().Play("EASY");
-        Engine.Frames(20);
+        StartRun(beforePlay: () =>
+        {
+            Host.Layout.sceneNodes[0].size = RoomSize.ROOM_SIZE_2x1;
+            Host.Layout.sceneNodes[1].position = new Vector2(2, 0);
+        });
         Transform cam = Camera.main.transform;
         Near(new Vector3(24, -7, -10), cam.position);
 

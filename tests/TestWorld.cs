@@ -43,10 +43,12 @@ public abstract class TestWorld : IDisposable
         return Game;
     }
 
-    /// <summary>Boots the game and starts a run as the menu's Play does, then waits for the rooms.</summary>
-    protected GameManager StartRun(string difficulty = "EASY", bool useSave = false)
+    /// <summary>Boots the game and starts a run as the menu's Play does, then waits for the rooms;
+    /// beforePlay changes the booted game's assets first.</summary>
+    protected GameManager StartRun(string difficulty = "EASY", bool useSave = false, Action beforePlay = null)
     {
         BootMenu(useSave);
+        beforePlay?.Invoke();
         Game.playerToInstantiate = Host.PlayerPrefab;
         UnityEngine.Object.FindObjectOfType<MainMenuUI>().Play(difficulty);
         Engine.Frames(20);
