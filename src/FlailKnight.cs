@@ -42,7 +42,7 @@ public class FlailKnight : MonoBehaviour
     {
         rb = GetComponent<Rigidbody2D>();
         enemy = GetComponent<Enemy>();
-        isMovingLeft = !startsMovingRight;
+        isMovingLeft = startsMovingRight;
 
         for (int i = 0; i < flails.Count; i++)
         {
@@ -89,7 +89,7 @@ public class FlailKnight : MonoBehaviour
         {
             var flail = flails[i];
 
-            flail.actualFlailAngle += flail.clockWise.ToFloat(-1, 1) * Time.deltaTime * flail.actualFlailRotationSpeed;
+            flail.actualFlailAngle += flail.clockWise.ToFloat(1, -1) * Time.deltaTime * flail.actualFlailRotationSpeed;
             flail.flailObject.transform.localScale = Vector3.one * flail.actualFlailSize;
 
             if (flail.actualFlailAngle > 360) flail.actualFlailAngle -= 360;

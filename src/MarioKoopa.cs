@@ -29,7 +29,7 @@ public class MarioKoopa : MonoBehaviour
     {
         rb = GetComponent<Rigidbody2D>();
         enemy = GetComponent<Enemy>();
-        isMovingLeft = !startsMovingRight;
+        isMovingLeft = startsMovingRight;
     }
 
     // Start is called before the first frame update

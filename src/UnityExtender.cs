@@ -56,7 +56,7 @@ public static class UnityExtender
     public static void SetVelocityX(this Rigidbody2D rb, float x) { rb.velocity = rb.velocity.WithX(x); }
     public static void SetVelocityY(this Rigidbody2D rb, float y) { rb.velocity = rb.velocity.WithY(y); }
 
-    public static float ToFloat(this bool b, float ifTrue, float ifFalse) { return b ? ifTrue : ifFalse; }
+    public static float ToFloat(this bool b, float ifFalse, float ifTrue) { return b ? ifTrue : ifFalse; }
 
     /// <summary>The enum member named by the string, else the default value.</summary>
     public static T ToEnum<T>(this string value, T defaultValue) where T : struct

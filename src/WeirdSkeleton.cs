@@ -61,7 +61,7 @@ public class WeirdSkeleton : MonoBehaviour
     {
         rb = GetComponent<Rigidbody2D>();
         enemy = GetComponent<Enemy>();
-        isMovingLeft = startsMovingLeft;
+        isMovingLeft = !startsMovingLeft;
     }
 
     // Update is called once per frame
@@ -106,7 +106,7 @@ public class WeirdSkeleton : MonoBehaviour
         }
 
         actualFireCooldown = fireCooldown;
-        bool isGoingLeft = transform.position.x > GameManager.Instance.player.transform.position.x;
+        bool isGoingLeft = transform.position.x < GameManager.Instance.player.transform.position.x;
 
         Vector2 offset = transform.position + new Vector3(isGoingLeft.ToFloat(-1, 1) * projectileSpawnOffset.x, projectileSpawnOffset.y, 0);
 

@@ -92,6 +92,40 @@ public class RunTests : TestWorld
     }
 
     [Fact]
+    public void Minimap_DrawsOneDoorPerDoorwayInTheCellOfATwoCellRoomsDoorway()
+    {
+        // A 2x1 starting room over the south room and, under its right cell, a 1x2 east room.
+        StartRun(beforePlay: () =>
+        {
+            Host.Layout.sceneNodes[0].size = RoomSize.ROOM_SIZE_2x1;
+            (Host.Layout.sceneNodes[1].position, Host.Layout.sceneNodes[1].size) = (Vector2.one, RoomSize.ROOM_SIZE_1x2);
+        });
+        DoorController entrance = null;
+        GameObject trigger = Object.FindObjectOfType<DoorTriggerController>().gameObject;
+        Engine.Build(() =>
+        {
+            DoorController Door(string room, float x, float y, Direction dir)
+            {
+                GameObject go = Host.Child("Door " + dir, GameObject.Find(room));
+                go.transform.localPosition = new Vector3(x, y, 0);
+                var door = go.AddComponent<DoorController>();
+                (door.direction, door.doorTriggerPrefab) = (dir, trigger);
+                return door;
+            }
+            Door("Rooms/Start", 34, -13, Direction.DIRECTION_DOWN);
+            entrance = Door("Rooms/East", 12, -1, Direction.DIRECTION_UP);
+        });
+        Engine.Frame();
+        Player.transform.position = entrance.transform.parent.GetComponentsInChildren<DoorTriggerController>().Single(t => t.myDoor == entrance).transform.position;
+        Engine.Frames(2);
+
+        Assert.Same(Host.Layout.sceneNodes[1], Game.levelManager.actualPlayerRoom);
+        var drawer = Object.FindObjectOfType<MapDrawer>();
+        var doors = Enumerable.Range(0, drawer.doorChild.childCount).Select(i => (Vector2)drawer.doorChild.GetChild(i).localPosition);
+        Assert.Equal(new[] { new Vector2(10, -22.5f), new Vector2(22.5f, -35), new Vector2(35, -22.5f) }, doors.OrderBy(d => d.x));
+    }
+
+    [Fact]
     public void Camera_FollowsThePlayerOutsideItsDeadZoneAndStopsAtTheRoomEdge()
     {
         StartRun(beforePlay: () =>
