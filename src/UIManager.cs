@@ -12,6 +12,7 @@ public class UIManager : MonoBehaviour
     {
         EventManager.StartListening(EventName.EVENT_PLAYER_DIED, ActivateGameOver);
         EventManager.StartListening(EventName.EVENT_GAME_PAUSED, GamePaused);
+        EventManager.StartListening(EventName.EVENT_GAME_UNPAUSED, GameUnpaused);
         EventManager.StartListening(EventName.EVENT_GAME_CUTSCENE_ON, CutsceneOn);
         EventManager.StartListening(EventName.EVENT_GAME_CUTSCENE_OFF, CutsceneOff);
         EventManager.StartListening(EventName.EVENT_PLAYER_INVENTORY_ON, InventoryOn);
@@ -35,6 +36,11 @@ public class UIManager : MonoBehaviour
         {
             PauseMenu.SetActive(true);
         }
+    }
+
+    void GameUnpaused(object[] idgaf)
+    {
+        PauseMenu.SetActive(false);
     }
 
     void CutsceneOn(object[] idgaf)
@@ -74,6 +80,7 @@ public class UIManager : MonoBehaviour
     {
         EventManager.StopListening(EventName.EVENT_PLAYER_DIED, ActivateGameOver);
         EventManager.StopListening(EventName.EVENT_GAME_PAUSED, GamePaused);
+        EventManager.StopListening(EventName.EVENT_GAME_UNPAUSED, GameUnpaused);
         EventManager.StopListening(EventName.EVENT_GAME_CUTSCENE_ON, CutsceneOn);
         EventManager.StopListening(EventName.EVENT_GAME_CUTSCENE_OFF, CutsceneOff);
         EventManager.StopListening(EventName.EVENT_PLAYER_INVENTORY_ON, InventoryOn);

@@ -100,7 +100,8 @@ public static class Host
         player.AddComponent<PlayerInputs>();
         player.AddComponent<PlayerPossibilities>();
         var animator = player.AddComponent<Animator>();
-        player.AddComponent<Rigidbody2D>().gravityScale = 0;
+        var body = player.AddComponent<Rigidbody2D>();
+        body.gravityScale = 0;
         foreach (string p in new[] { "CanMove", "CanTurn", "CanJump", "CanDash", "CanAttack", "Grounded" })
             animator.SetBool(p, true);
 
@@ -108,8 +109,40 @@ public static class Host
         global.Groundcheck = Child("Groundcheck", player).transform;
         global.Groundcheck.localPosition = new Vector3(0, -1, 0);
         global.OrbActive = Child("Orb", player);
+        global.OrbReal = Child("Real", global.OrbActive).transform;
+        global.OrbReal.localPosition = new Vector3(1, 1, 0);
         global.OrbActive.SetActive(false);
         Child("Model", player);
+        global.OmnislashSpecial = Child("Omnislash", player).transform;
+        global.FXSuprised = Engine.Prefab("Surprised");
+        global.FXSuprised.AddComponent<DestroyTimer>().timerUntilDestruction = 1;
+
+        // What hurts the player, and what its attacks hit with: the attack states set its properties and
+        // the attacks' animation clips (editor assets, not written) switch it on.
+        global.Hurtbox = Trigger("Hurtbox", player, "HurtBox", new Vector2(1, 2)).AddComponent<PlayerHurtbox>();
+        global.Hurtbox.MyAnimator = animator;
+        GameObject hitbox = Hitbox("Hitbox", player, Vector2.one);
+        hitbox.transform.localPosition = new Vector3(1, 0, 0);
+        hitbox.SetActive(false);
+        global.Hitboxes = new[] { hitbox.AddComponent<PlayerHitbox>() };
+        var mario = Hitbox("MarioHitbox", player, new Vector2(1, 2)).AddComponent<PlayerMarioHitbox>();
+        mario.rigibody = body;
+        mario.global = global;
+        global.superMarioHitbox = mario.gameObject;
+        global.superMarioHitbox.SetActive(false);
+
+        // The claymore: thrown up on its own body, with its collider, its hitbox and the landmark the player rejoins.
+        GameObject claymore = Child("Claymore", player);
+        claymore.transform.localPosition = new Vector3(0, 1, 0);
+        global.ClaymoreSpecial = claymore.AddComponent<PlayerClaymore>();
+        global.ClaymoreSpecial.MyRigidbody = claymore.AddComponent<Rigidbody2D>();
+        global.ClaymoreSpecial.MyRigidbody.gravityScale = 0;
+        global.ClaymoreSpecial.MyCollider = Child("Collider", claymore);
+        global.ClaymoreSpecial.MyCollider.AddComponent<BoxCollider2D>();
+        global.ClaymoreSpecial.MyHitbox = Hitbox("Hitbox", claymore, Vector2.one).AddComponent<PlayerHitbox>();
+        global.ClaymoreSpecial.Landmark = Child("Landmark", claymore).transform;
+        global.ClaymoreSpecial.Landmark.localPosition = new Vector3(0, 2.5f, 0);
+        claymore.SetActive(false);
 
         GameObject box = Child("CollisionBox", player);
         box.tag = "Player";
@@ -122,7 +155,10 @@ public static class Host
 
         inventory.DebugInventory = false;
         inventory._collision = collision;
-        inventory.pickups = new PlayerInventory.PickupStruct[0];
+        // A pickup for each weapon that can be held, dropped when another one takes its slot.
+        inventory.pickups = Enum.GetValues(typeof(WeaponsName)).Cast<WeaponsName>()
+            .Where(w => w != WeaponsName.Open && w != WeaponsName.Locked && w != WeaponsName.Random)
+            .Select(w => new PlayerInventory.PickupStruct { weap = w, pickup = PickupPrefab(w) }).ToArray();
 
         GameObject flail = Engine.Prefab("Flail");
         var flailScript = flail.AddComponent<PlayerFlail>();
@@ -271,6 +307,12 @@ public static class Host
         GameObject hud = new GameObject("HUD");
         var ui = hud.AddComponent<UIManager>();
         ui.GameOver = Label("GameOver", hud, "YOU DIED");
+        // Its button back to the main menu, written then taken in hand as the main menu's buttons are.
+        var gameOverButtons = ui.GameOver.AddComponent<CustomButtonMaster>();
+        MainsButtons toMenu = MainButton(ui.GameOver, "MAIN MENU", () => GameManager.Instance.BackToMainMenu());
+        toMenu.startsSelected = toMenu.startOnPlay = toMenu.resetOnEnable = true;
+        toMenu.onFinished.AddListener(gameOverButtons.StartUp);
+        gameOverButtons.mainsButtons = new CustomButtons[] { toMenu };
         ui.GameOver.SetActive(false);
         ui.PauseMenu = Label("PauseMenu", hud, "PAUSE");
         ui.PauseMenu.SetActive(false);
@@ -398,6 +440,33 @@ public static class Host
             difficultyCondition = DifficultyCondition.EASY,
             valueCondition = index * 1000
         };
+        return go;
+    }
+
+    static GameObject Trigger(string name, GameObject parent, string layer, Vector2 size)
+    {
+        GameObject go = Child(name, parent);
+        go.layer = LayerMask.NameToLayer(layer);
+        var box = go.AddComponent<BoxCollider2D>();
+        box.size = size;
+        box.isTrigger = true;
+        return go;
+    }
+
+    /// <summary>A hitbox of the player's: tagged as the player, as the hurtboxes tell its hits from the enemies'.</summary>
+    static GameObject Hitbox(string name, GameObject parent, Vector2 size)
+    {
+        GameObject go = Trigger(name, parent, "HitBox", size);
+        go.tag = "Player";
+        return go;
+    }
+
+    static GameObject PickupPrefab(WeaponsName weapon)
+    {
+        GameObject go = Engine.Prefab(weapon + " pickup");
+        go.tag = "Pickup";
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        go.AddComponent<PickupWeaponScript>().Weapon = weapon;
         return go;
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's 2D physics (the engine is not available here), kept plain: axis-aligned
-// box colliders, bodies that move by their velocity each fixed step (no gravity, no collision
-// response), overlap and cast queries over the colliders of live objects on the mask's layers,
-// and the trigger and collision messages for pairs that start, keep or stop overlapping.
+// box colliders, bodies that move by their velocity each fixed step, each on its own (no gravity,
+// no collision response), overlap and cast queries over the colliders of live objects on the
+// mask's layers, and the trigger and collision messages for pairs that start, keep or stop overlapping.
 // 3D physics holds no collider, so its raycast finds nothing.
 using System;
 using System.Collections.Generic;
@@ -189,8 +189,11 @@ namespace UnityEngine
         /// <summary>One fixed step: bodies move by their velocity, then contacts get their messages.</summary>
         internal static void Step(float dt)
         {
-            foreach (Rigidbody2D rb in Engine.objects.Where(g => g.IsLive && g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody2D>().ToList())
-                if (!rb.destroyed && rb.velocity != Vector2.zero) rb.position += rb.velocity * dt;
+            // Each body moves on its own: a body in a child object is not carried by its parent's body.
+            var moves = Engine.objects.Where(g => g.IsLive && g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody2D>()
+                .Select(rb => (rb, to: rb.position + rb.velocity * dt)).ToList();
+            foreach (var move in moves.OrderBy(m => Depth(m.rb.transform)))
+                if (!move.rb.destroyed) move.rb.position = move.to;
 
             List<Collider2D> all = Colliders(AllLayers).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
@@ -211,6 +214,11 @@ namespace UnityEngine
                 if (pair.Item1 && pair.Item2) Send(pair, trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", trigger);
             }
             _touching = now;
+        }
+
+        private static int Depth(Transform t)
+        {
+            return t.parent == null ? 0 : 1 + Depth(t.parent);
         }
 
         private static (Collider2D, Collider2D) Order(Collider2D a, Collider2D b)

@@ -50,8 +50,7 @@ public class AttackTests : TestWorld
 		StartRun();
 		Host.Balance.AttacksReloadTime = 0.5f;
 		Host.Balance.ComboTime = 0.3f;
-		PlayerHitbox blade = Kit.Hitbox(P, 0, parent: Player.transform);
-		G.Hitboxes = new[] { blade };
+		PlayerHitbox blade = G.Hitboxes[0];
 		var hitbox = New<HitboxState>();
 
 		Press("X Attack");
@@ -95,7 +94,7 @@ public class AttackTests : TestWorld
 		Engine.Frames(2);
 		Assert.Equal(1f, Field<float>(enemy, "actualHP"));
 		Seconds(0.3f);
-		Assert.Single(Object.FindObjectsOfType<PlayerHitbox>());
+		Assert.Empty(Object.FindObjectsOfType<PlayerHitbox>());
 	}
 
 	[Fact]
@@ -192,13 +191,8 @@ public class AttackTests : TestWorld
 	public void Specials_ClaymoreOmnislashAndOrbMoveThePlayer()
 	{
 		StartRun();
-		GameObject sword = Kit.Obj("Claymore", P + Vector3.up);
-		var claymore = G.ClaymoreSpecial = sword.AddComponent<PlayerClaymore>();
-		claymore.MyRigidbody = sword.AddComponent<Rigidbody2D>();
-		claymore.MyCollider = Kit.Obj("Collider", P, sword.transform);
-		claymore.MyHitbox = Kit.Hitbox(P, 0, parent: sword.transform);
-		claymore.Landmark = Kit.Obj("Landmark", P + Vector3.up * 3.1f, sword.transform).transform;
-		sword.SetActive(false);
+		PlayerClaymore claymore = G.ClaymoreSpecial;
+		GameObject sword = claymore.gameObject;
 		var launch = New<ClaymoreLaunchState>();
 		In(launch);
 		Seconds(0.2f);
@@ -212,8 +206,6 @@ public class AttackTests : TestWorld
 		Out(rejoin);
 		Assert.True(A.GetBool("ConditionTrigger") && !sword.activeSelf);
 
-		G.Hurtbox = Kit.Obj("Hurtbox", P, Player.transform).AddComponent<PlayerHurtbox>();
-		G.OmnislashSpecial = Player.transform.Find("Model");
 		var omnislash = New<OmnislashState>(s => { s.MyBalance = New<OmnislashBalance>(b => b.OmnislashRange = 5); s.GroundLayer = 1 << 8; });
 		Player.transform.position = new Vector3(6, -6, 0);
 		A.SetFloat("Joystick Y", -1);
@@ -223,9 +215,8 @@ public class AttackTests : TestWorld
 		Run(omnislash);
 		Near(new Vector3(6, -14, 0), P);
 
-		G.OrbReal = Kit.Obj("Orb", P + new Vector3(3, 4, 0)).transform;
-		Run(New<OrbAttackState>());
-		Near(new Vector2(18, 24), Body.velocity);
+		Run(New<OrbAttackState>());  // towards the orb, up and ahead of the player
+		Near(new Vector2(21.213f, 21.213f), Body.velocity);
 	}
 
 	[Fact]

@@ -154,9 +154,7 @@ public class HitTests : TestWorld
 		StartRun();
 		Host.Balance.marioJumpForce = 12;
 		var body = Player.GetComponent<Rigidbody2D>();
-		var feet = Kit.Obj("Mario", Player.transform.position, Player.transform, box: 3).AddComponent<PlayerMarioHitbox>();
-		feet.rigibody = body;
-		feet.global = Player.GetComponent<PlayerGlobal>();
+		Player.GetComponent<PlayerGlobal>().superMarioHitbox.SetActive(true);
 		Enemy enemy = Kit.Enemy(Kit.Away, 3);
 		void Touch(float dy, float vy)
 		{

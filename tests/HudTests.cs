@@ -15,6 +15,7 @@ public class HudTests : TestWorld
         Engine.Frame();
         Press("Start");
         Assert.Equal(1f, Time.timeScale);
+        Assert.False(ui.PauseMenu.activeSelf);
 
         EventManager.TriggerEvent(EventName.EVENT_GAME_CUTSCENE_ON, Player);
         Assert.False(ui.Inventory.activeSelf || ui.quest.activeSelf);

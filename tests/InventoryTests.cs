@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static EventName;
@@ -6,16 +5,6 @@ using static WeaponsName;
 
 public class InventoryTests : PlayerWorld
 {
-    // A weapon's pickup prefab, for the inventory to drop.
-    static void Droppable(WeaponsName weapon)
-    {
-        GameObject prefab = Engine.Prefab(weapon + " pickup");
-        prefab.tag = "Pickup";
-        prefab.AddComponent<BoxCollider2D>().isTrigger = true;
-        prefab.AddComponent<PickupWeaponScript>().Weapon = weapon;
-        Field<Dictionary<WeaponsName, GameObject>>(Inventory, "_pickupDic")[weapon] = prefab;
-    }
-
     static PickupWeaponScript PickupHere(WeaponsName weapon)
     {
         var pickup = Box(weapon + " pickup", true, "Pickup").AddComponent<PickupWeaponScript>();
@@ -28,7 +17,6 @@ public class InventoryTests : PlayerWorld
     public void Swap_DropsTheHeldWeaponAsItsPickup()
     {
         StartRun();
-        Droppable(Spear);
         var picked = Heard(EVENT_WEAPON_PICKED_UP);
         var collision = Player.GetComponentInChildren<PlayerCollisionBox>();
 
@@ -63,7 +51,6 @@ public class InventoryTests : PlayerWorld
         Assert.Equal(3, Inventory.health);
         Assert.True(Global.OrbActive.activeSelf);
 
-        Droppable(Orb);
         PickupHere(Bomb);
         Press("Swap Right");
         Assert.Equal(Bomb, Inventory.Inventory[2]);

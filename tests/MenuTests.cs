@@ -376,7 +376,8 @@ public class MenuTests : TestWorld
         float runTime = Game.gameEndTime;
         Assert.InRange(runTime, 0.1f, 1f);
 
-        Game.BackToMainMenu(); // what a game-over button would call; the host's game over has none
+        Seconds(0.5f);
+        Press("Submit");  // the game over's button, once written
         Engine.Frames(2);
         MainMenuUI menu = Menu;
         Assert.True(menu.GameOver.activeSelf);

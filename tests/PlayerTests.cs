@@ -163,9 +163,6 @@ public class PlayerTests : PlayerWorld
         var died = Heard(EVENT_PLAYER_DIED);
         var frozen = Heard(EVENT_PLAYER_FREEZE);
         int hitBox = LayerMask.NameToLayer("HitBox");
-        GameObject hurtbox = Host.Child("Hurtbox", Player);
-        hurtbox.AddComponent<BoxCollider2D>().isTrigger = true;
-        hurtbox.AddComponent<PlayerHurtbox>().MyAnimator = Anim;
         Box("Own sword", true, "Player", hitBox);
         Engine.Frames(3);
         Assert.False(Is("Hurt"));

@@ -19,8 +19,6 @@ public class UpgradeTests : TestWorld
         GameObject p = Player;
         var global = p.GetComponent<PlayerGlobal>();
         var inventory = p.GetComponent<PlayerInventory>();
-        Engine.Build(() => global.superMarioHitbox = Host.Child("MarioHitbox", p));
-        global.superMarioHitbox.SetActive(false);
 
         AddLifeUpgrade life = Up<AddLifeUpgrade>(u => (u.lifePointValue, u.hasLimit) = (2, true));
         life.DoUpgrade(p);
@@ -45,6 +43,7 @@ public class UpgradeTests : TestWorld
 
         Up<DashUpgrade>(u => u.myDash = DashUpgrade.DashType.Dash360).DoUpgrade(p);
         Assert.Equal(2, p.GetComponent<Animator>().GetInteger("DashLevel"));
+        Assert.False(global.superMarioHitbox.activeSelf);
         Up<MarioUpgrade>().DoUpgrade(p);
         Assert.True(global.superMarioHitbox.activeSelf);
 
