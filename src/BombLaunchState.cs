@@ -17,7 +17,7 @@ public class BombLaunchState : StateMachineBehaviour
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        _holdTime = Time.time;
+        _holdTime = 0;
 
         if(animator.GetBool("XAttackInput"))
         {
@@ -38,9 +38,9 @@ public class BombLaunchState : StateMachineBehaviour
 
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        if(Input.GetButtonUp(_button))
+        if(Input.GetButton(_button))
         {
-            _holdTime = Time.time - _holdTime;
+            _holdTime += Time.deltaTime;
         }
     }
 

@@ -42,9 +42,10 @@ public class BoomerangLaunchState : StateMachineBehaviour
     {
         _dir = animator.transform.right.x * 0.1 + animator.GetFloat("Joystick X") >= 0 ? 1 : -1;
 
-        if(BoomerangHitbox.MyAttack != AttackFlag.COMBO)
+        HitboxStruct hitbox = BoomerangHitbox;
+        if(hitbox.MyAttack != AttackFlag.COMBO)
         {
-            BoomerangHitbox.MyAttack = attack;
+            hitbox.MyAttack = attack;
         }
 
 
@@ -53,6 +54,6 @@ public class BoomerangLaunchState : StateMachineBehaviour
 
         PlayerBoomerang boom = projectileInstance.GetComponent<PlayerBoomerang>();
 
-        boom.Initialize(_dir, MyBalance.TravelTime, MyBalance.TravelSpeed, MyBalance.DecelerationRate, MyBalance.AccelerationRate, animator.transform, BoomerangHitbox, _ID);
+        boom.Initialize(_dir, MyBalance.TravelTime, MyBalance.TravelSpeed, MyBalance.DecelerationRate, MyBalance.AccelerationRate, animator.transform, hitbox, _ID);
     }
 }

@@ -51,7 +51,7 @@ public class CaneAttackState : StateMachineBehaviour
             animator.SetTrigger("ConditionTrigger");
         }
 
-        if(Input.GetButtonDown(_button))
+        if(Input.GetButtonUp(_button))
         {
             animator.SetBool("HoldButton", false);
         }

@@ -103,6 +103,7 @@ public class Enemy : MonoBehaviour
 
         if(actualHP <= 0)
         {
+            isInvincible = true;
             OnDeath(weap, attack);
         }
         else
@@ -170,7 +171,7 @@ public class Enemy : MonoBehaviour
             rootController = transform.GetRootParent().GetComponent<RootLevelController>();
         }
 
-        if (!isInvincible && !isProjectile && !GameManager.isQuitting)
+        if (!isProjectile && !GameManager.isQuitting)
         {
             rootController.enemyCount--;
             if (rootController.enemyCount <= 0)

@@ -55,11 +55,11 @@ public class FlailKnight : MonoBehaviour
             flail.actualFlailRotationSpeed = flail.rotationSpeed.x;
 
             if (flail.size.z != 0)
-                DOTween.To(() => flail.actualFlailSize, (x) => flail.actualFlailSize = x, flail.size.y / flail.flailObject.transform.parent.lossyScale.x, flail.size.z).SetLoops(-1, LoopType.Yoyo);
+                DOTween.To(() => flail.actualFlailSize, (x) => flail.actualFlailSize = x, flail.size.y / flail.flailObject.transform.parent.lossyScale.x, flail.size.z).SetLoops(-1, LoopType.Yoyo).SetLink(gameObject);
             if (flail.distance.z != 0)
-                DOTween.To(() => flail.actualFlailDistance, (x) => flail.actualFlailDistance = x, flail.distance.y, 1).SetLoops(-1, LoopType.Yoyo);
+                DOTween.To(() => flail.actualFlailDistance, (x) => flail.actualFlailDistance = x, flail.distance.y, flail.distance.z).SetLoops(-1, LoopType.Yoyo).SetLink(gameObject);
             if (flail.rotationSpeed.z != 0)
-                DOTween.To(() => flail.actualFlailRotationSpeed, (x) => flail.actualFlailRotationSpeed = x, flail.rotationSpeed.y, flail.rotationSpeed.z).SetLoops(-1, LoopType.Yoyo);
+                DOTween.To(() => flail.actualFlailRotationSpeed, (x) => flail.actualFlailRotationSpeed = x, flail.rotationSpeed.y, flail.rotationSpeed.z).SetLoops(-1, LoopType.Yoyo).SetLink(gameObject);
         }
     }
 

@@ -55,7 +55,7 @@ public class FollowPath : MonoBehaviour {
     [TabGroup("PathSettings", false, 0)]
     public void AddActualPoint()
     {
-        if (path[0] != transform.position.XY())
+        if (path[0] != Vector2.zero)
         {
             path.Insert(0,Vector3.zero);
         }
@@ -65,6 +65,7 @@ public class FollowPath : MonoBehaviour {
     {
         if (parameters[2] == (object)rootController.thisRoom && path.Count!=1)
         {
+            EventManager.StopListening(EventName.EVENT_GAME_ROOM_CHANGED, RoomChanged);
             GoToNextTarget();
         }
     }

@@ -46,7 +46,7 @@ public class SpikeController : MonoBehaviour
 
     private void Update()
     {
-        if (actualTimeBeforeWithdraw == -1f && actualTimeBeforeTrigger > 0f)
+        if (actualTimeBeforeWithdraw == -1f && actualTimeBeforeTrigger >= 0f)
         {
             actualTimeBeforeTrigger -= Time.deltaTime;
 

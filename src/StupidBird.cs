@@ -23,6 +23,7 @@ public class StupidBird : Enemy
     void Awake()
     {
         rb = GetComponent<Rigidbody2D>();
+        _audio = GetComponent<AudioSource>();
     }
 
     protected override void Start()

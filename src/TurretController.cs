@@ -131,6 +131,7 @@ public class TurretController : Enemy
     public override void Deactivate()
     {
         activatedTriggers--;
+        if (activatedTriggers > 0) return;
         model.rotation = oldRotation;
         core.material = inactive;
 

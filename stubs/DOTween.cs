@@ -50,6 +50,7 @@ namespace DG.Tweening
         public Ease ease { get; internal set; } = Ease.OutQuad;
 
         internal object target;
+        internal UnityEngine.GameObject link;
         internal int loops = 1, completedLoops;
         internal LoopType loopType;
         internal bool relative, independentUpdate, playing = true, killed, started;
@@ -152,7 +153,7 @@ namespace DG.Tweening
             foreach (Tween t in tweens.ToArray())
             {
                 if (t.killed) continue;
-                if (t.target is UnityEngine.Object o && o == null) { Remove(t); continue; }
+                if (t.target is UnityEngine.Object o && o == null || (object)t.link != null && t.link == null) { Remove(t); continue; }
                 if (!t.playing) continue;
                 t.Update(t.independentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
             }
@@ -262,6 +263,8 @@ namespace DG.Tweening
         /// <summary>True: the tween runs on unscaled time, ignoring Time.timeScale.</summary>
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.independentUpdate = isIndependentUpdate; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
+        /// <summary>The tween is killed once that object is destroyed.</summary>
+        public static T SetLink<T>(this T t, UnityEngine.GameObject gameObject) where T : Tween { t.link = gameObject; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
     }
 

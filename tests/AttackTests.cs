@@ -126,8 +126,13 @@ public class AttackTests : TestWorld
 		boomerang.Model = rang.transform;
 		boomerang.MyHitbox = Kit.Hitbox(default, 0, parent: rang.transform);
 		A.SetBool("BAttackInput", false);
+		var launch = New<BoomerangLaunchState>(s => { s.Boomerang = rang; s.MyBalance = New<BoomerangBalance>(b => { b.TravelTime = 1; b.TravelSpeed = 10; b.AccelerationRate = 20; }); });
+		Run(launch);  // no attack input: a combo throw
+		Assert.Equal(AttackFlag.COMBO, Object.FindObjectOfType<PlayerBoomerang>().MyHitbox.HitboxProperty.MyAttack);
+		Object.Destroy(Object.FindObjectOfType<PlayerBoomerang>().gameObject);
+		Engine.Frame();
 		A.SetBool("YAttackInput", true);
-		Run(New<BoomerangLaunchState>(s => { s.Boomerang = rang; s.MyBalance = New<BoomerangBalance>(b => { b.TravelTime = 1; b.TravelSpeed = 10; b.AccelerationRate = 20; }); }));
+		Run(launch);
 		var thrown = Object.FindObjectOfType<PlayerBoomerang>();
 		Assert.Equal(AttackFlag.SECONDARY, thrown.MyHitbox.HitboxProperty.MyAttack);
 		Seconds(0.1f);
@@ -161,6 +166,7 @@ public class AttackTests : TestWorld
 			Engine.Hold("X Attack");
 			Engine.Frame();
 			In(state);
+			Tick(state, A);  // the animator updates a state in the frame it enters it
 			Tick(state);
 			Seconds(hold - 1 / 60f);
 			Engine.Hold("X Attack", false);
@@ -178,6 +184,11 @@ public class AttackTests : TestWorld
 		Seconds(0.5f);
 		Assert.True(thrown == null);
 		Assert.Equal(0, A.GetInteger("XReload"));
+		Engine.Hold("X Attack");
+		Engine.Frame();
+		Run(state);  // left while the button is still down: a frame's hold
+		Engine.Hold("X Attack", false);
+		Near(new Vector2(3, 4), V(Object.FindObjectsOfType<PlayerBomb>().Last()));
 
 		balance.AxisType = AxisRead.ANALOG;
 		balance.BombBaseImpulse = new Vector2(2, 3);
@@ -257,6 +268,12 @@ public class AttackTests : TestWorld
 		Near(G.Groundcheck.position, GameObject.Find("Small(Clone)").transform.position);
 		Run(New<GroundedSpinAttackState>(s => s.MyBalance = balance));
 		Assert.True(Body.velocity == new Vector2(-6, 0) && A.GetBool("CanTurn"));
+
+		In(cane);  // the button still down, then let go
+		Tick(cane);
+		Engine.Hold("X Attack", false);
+		Engine.Frame();
+		Assert.False(A.GetBool("HoldButton"));
 	}
 
 	[Fact]

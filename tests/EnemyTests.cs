@@ -173,6 +173,9 @@ public class EnemyTests : TestWorld
         Seconds(0.6f);
         Assert.Equal(-8.5f, Spikes(0)[1].spike.position.y, 3);
         Assert.Same(plain, Spikes(0)[1].spikeModel.material);
+        Spikes(0)[1].timeBeforeTrigger = 0;  // no delay: it pops out again as soon as it is back
+        Seconds(0.8f);
+        Assert.Same(red, Spikes(0)[1].spikeModel.material);
 
         Object.Destroy(Assert.Single(Clones("Target")));
         Seconds(0.9f);

@@ -137,6 +137,7 @@ public class HitTests : TestWorld
 
 		Kill(bone);
 		Kill(koopa);
+		Kill(koopa);  // a second hitbox in the same frame
 		Assert.Single(shot);
 		Assert.Single(died);
 		Assert.Empty(cleared);
