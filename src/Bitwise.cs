@@ -46,6 +46,6 @@ public static class Bitwise
             result |= n;
         }
 
-        return original ^ result;
+        return original & ~result;
     }
 }

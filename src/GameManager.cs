@@ -50,6 +50,7 @@ public class GameManager : MonoBehaviour
         if ((_instance != null) && (_instance != this))
         {
             Destroy(gameObject);
+            return;
         }
         else
         {

@@ -1,7 +1,7 @@
 /*
  * Builds a material from the shader and textures, then passes every camera frame through it. Each
  * listed event opens a window just over duration seconds long. During that window the shader's X
- * and Y offsets get random values scaled by lerpinIntensity.
+ * and Y offsets get random values scaled by lerpinIntensity; after it they are zero.
  */
 using DG.Tweening;
  using System;
@@ -70,8 +70,8 @@ public class CameraEffects : MonoBehaviour
 	void Trigger(object[] parameters)
 	{
 		canTrigger = true;
-		// Each trigger starts its own timer, so an earlier timer can clear canTrigger before a
-		// later trigger's window ends.
+		// A new trigger restarts the window, so an earlier timer can't close it early.
+		StopAllCoroutines();
 		StartCoroutine(wait());
 	}
 
@@ -79,6 +79,8 @@ public class CameraEffects : MonoBehaviour
 	{
 		yield return new WaitForSeconds(duration + 0.1f);
 		canTrigger = false;
+		effect.material.SetFloat("_OffsetX", 0);
+		effect.material.SetFloat("_OffsetY", 0);
 	}
 
 	void OnRenderImage(RenderTexture src, RenderTexture dest) 
@@ -91,8 +93,8 @@ public class CameraEffects : MonoBehaviour
 			effect.material.SetFloat("_OffsetX", UnityEngine.Random.Range(-1f, 1f) * lerpinIntensity);
 			effect.material.SetFloat("_OffsetY", UnityEngine.Random.Range(-1f, 1f) * lerpinIntensity);
 		}
-		// The image is drawn through the material every frame, so the offsets keep their last
-		// values after the window closes.
+		// The image is drawn through the material every frame; the offsets are back to zero once
+		// the window closes.
 		Graphics.Blit (src, dest, effect.material);
 	}
 

@@ -14,6 +14,7 @@ public class MapRoomAndPrefab
     }
 }
 
+[System.Serializable]
 public class WaitingDoorAndPosition
 {
     public Direction dir;

@@ -58,7 +58,7 @@ public abstract class Quest : ScriptableObject
                 {
                     Debug.LogWarning("Not enough upgrades for quest" + name + "at palier " + GameManager.Instance.questManager.palier + " (and no default upgrade available) !");
                 }
-                chosenReward = defaultReward;
+                chosenReward = defaultReward != null ? defaultReward : CreateInstance<DummyUpgrade>();
             }
             else
             {

@@ -101,7 +101,7 @@ public class QuestManager : MonoBehaviour {
                 if (questIndex < 3)
                 {
                     List<Quest> filler = _tree.fillerQuests.ToList<Quest>();
-                    filler = filler.Distinct().ToList();
+                    filler = filler.Distinct().Except(actualQuests).ToList();
                     poolOperation(filler, questIndex, "Pas assez de quêtes restantes dans le pool commun une fois le pool du palier " + palier + " épuisé.");
                 }
             }
@@ -129,7 +129,7 @@ public class QuestManager : MonoBehaviour {
                 if(i < 3)
                 {
                     List<Quest> filler = _tree.fillerQuests.ToList<Quest>();
-                    filler = filler.Distinct().ToList();
+                    filler = filler.Distinct().Except(actualQuests).ToList();
                     poolOperation(filler, i, "Pas assez de quêtes restantes dans le pool commun une fois le pool du palier " + palier + " épuisé.");
                 }
             }
@@ -204,7 +204,7 @@ public class QuestManager : MonoBehaviour {
 
         foreach(Quest quest in actualQuests)
         {
-            if (quest.IsComplete())
+            if (quest != null && quest.IsComplete())
             {
                 complete = true;
                 _completedQuests.Add(quest);
@@ -217,8 +217,9 @@ public class QuestManager : MonoBehaviour {
         {
             foreach(Quest quest in actualQuests)
             {
-                quest.Finish();
+                if (quest != null) quest.Finish();
             }
+            actualQuests = new Quest[3];
 
             palier++;
 

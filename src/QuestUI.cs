@@ -143,5 +143,6 @@ public class QuestUI : MonoBehaviour
         EventManager.StopListening(EventName.EVENT_QUEST_COMPLETED, Unlock);
         EventManager.StopListening(EventName.EVENT_PLAYER_OPEN_QUESTS, OpenMe);
         EventManager.StopListening(EventName.EVENT_PLAYER_CLOSE_QUESTS, CloseMe);
+        EventManager.StopListening(EventName.EVENT_BOSS_BATTLE, BossSetup);
     }
 }

@@ -17,6 +17,7 @@ public class RumbleManager : MonoBehaviour {
 
     private List<Vector3> currentRumbles = new List<Vector3>();
     private List<string> currentRumbleNames = new List<string>();
+    private List<System.Action<object[]>> rumbleListeners = new List<System.Action<object[]>>();
 
     public float delayUntilKillRumble = 0.5f;
 
@@ -24,9 +25,10 @@ public class RumbleManager : MonoBehaviour {
     {
         foreach (RumbleEvent rumble in myRumbleEvents)
         {
-            EventManager.StartListening(rumble.myEvent, (object[] parameters) => {
+            rumbleListeners.Add((object[] parameters) => {
                 DoRumble(rumble.myEvent.ToString(), rumble.myRumble, rumble.duration);
             });
+            EventManager.StartListening(rumble.myEvent, rumbleListeners[rumbleListeners.Count - 1]);
         }
         EventManager.StartListening(EventName.EVENT_PLAYER_DIED, EndRumble);
         EventManager.StartListening(EventName.EVENT_GAME_END, EndRumble);
@@ -125,5 +127,17 @@ public class RumbleManager : MonoBehaviour {
     private void OnApplicationQuit()
     {
         GamePad.SetVibration(PlayerIndex.One, 0, 0);
+    }
+
+    private void OnDestroy()
+    {
+        for (int i = 0; i < rumbleListeners.Count; i++)
+        {
+            EventManager.StopListening(myRumbleEvents[i].myEvent, rumbleListeners[i]);
+        }
+        EventManager.StopListening(EventName.EVENT_PLAYER_DIED, EndRumble);
+        EventManager.StopListening(EventName.EVENT_GAME_END, EndRumble);
+        EventManager.StopListening(EventName.EVENT_GAME_PAUSED, Paused);
+        EventManager.StopListening(EventName.EVENT_GAME_UNPAUSED, UnPaused);
     }
 }

@@ -4,10 +4,19 @@ using UnityEngine;
 [Serializable]
 public class ScoreData
 {
-    private Vector2[][] _scores;
-    private Vector2[] _highScores;
-    private bool[][] _completed;
-    private Vector2 _bestScore;
+    // JsonUtility skips jagged arrays, so each character's row per difficulty is an object of its own.
+    [Serializable]
+    private class Row<T>
+    {
+        public T[] values;
+        public Row(int count) { values = new T[count]; }
+        public ref T this[int index] { get { return ref values[index]; } }
+    }
+
+    [SerializeField] private Row<Vector2>[] _scores;
+    [SerializeField] private Vector2[] _highScores;
+    [SerializeField] private Row<bool>[] _completed;
+    [SerializeField] private Vector2 _bestScore;
 
     public ScoreData(bool debug = false)
     {
@@ -16,14 +25,14 @@ public class ScoreData
         int characterCount = Enum.GetValues(typeof(PlayerCharacter)).Length;
         int difficultyCount = Enum.GetValues(typeof(Difficulty)).Length;
 
-        _scores = new Vector2[characterCount][];
-        _completed = new bool[characterCount][];
+        _scores = new Row<Vector2>[characterCount];
+        _completed = new Row<bool>[characterCount];
         _highScores = new Vector2[characterCount];
         _bestScore = defaultValue;
         for (int i = 0; i < characterCount; i++)
         {
-            _scores[i] = new Vector2[difficultyCount];
-            _completed[i] = new bool[difficultyCount];
+            _scores[i] = new Row<Vector2>(difficultyCount);
+            _completed[i] = new Row<bool>(difficultyCount);
             _highScores[i] = defaultValue;
             for (int j = 0; j < difficultyCount; j++)
             {

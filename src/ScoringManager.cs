@@ -140,7 +140,7 @@ public class ScoringManager : MonoBehaviour {
 		}
         
 		score.AddScore(_currentCharacter, _currentDifficulty, _currentScore, GameManager.Instance.gameEndTime);
-		SaveManager.SaveData("score.dat", score);
+		if (GameManager.Instance.useSave) SaveManager.SaveData("score.dat", score);
 	}
 
 	private void OnDestroy()
@@ -148,5 +148,6 @@ public class ScoringManager : MonoBehaviour {
 		EventManager.StopListening(EventName.EVENT_MONSTER_DIED, EnemyKilled);
 		EventManager.StopListening(EventName.EVENT_PROJECTILE_DESTROYED, ProjectileKilled);
 		EventManager.StopListening(EventName.EVENT_BOSS_DEATH, BossKilled);
+		EventManager.StopListening(EventName.EVENT_PLAYER_HURT, DamageTaken);
 	}
 }

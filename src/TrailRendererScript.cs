@@ -43,7 +43,7 @@ public class TrailRendererScript : MonoBehaviour
 
 			if(hasChanged && points.Count > 0)
 			{
-				line.positionCount = points.Count - 1;
+				line.positionCount = points.Count;
 				line.SetPositions(points.ToArray());
 			}
 	}

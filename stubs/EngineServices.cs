@@ -108,18 +108,15 @@ namespace UnityEngine
         public static CursorLockMode lockState { get; set; }
     }
 
-    /// <summary>Hands on to Newtonsoft.Json: every field, public or private, but the [NonSerialized] ones.</summary>
+    /// <summary>Hands on to Newtonsoft.Json: the fields the engine's serializer keeps (public or [SerializeField],
+    /// not [NonSerialized], no container of containers).</summary>
     public static class JsonUtility
     {
         private class FieldsOnly : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
-                var list = new List<MemberInfo>();
-                for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
-                    list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => !f.IsNotSerialized && !f.Name.Contains("<")));
-                return list;
+                return Engine.SerializedFields(objectType).Where(f => !f.Name.Contains("<")).Cast<MemberInfo>().ToList();
             }
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)

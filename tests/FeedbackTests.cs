@@ -64,6 +64,14 @@ public class FeedbackTests : TestWorld
         Motors(0.1f, 0.5f);
         Seconds(0.2f);
         Motors(0, 0);
+
+        // A destroyed manager hears no more events.
+        Enter(charge, animator);
+        EventManager.TriggerEvent(EventName.EVENT_GAME_PAUSED, Player, PauseType.PAUSE_MENU);
+        Object.Destroy(Game.rumbleManager);
+        Engine.Frame();
+        EventManager.TriggerEvent(EventName.EVENT_GAME_UNPAUSED, Player);
+        Motors(0, 0);
     }
 
     [Fact]
@@ -123,6 +131,7 @@ public class FeedbackTests : TestWorld
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(60f, Camera.main.fieldOfView);
         Assert.False(glitch.enabled);
+        Assert.Equal(0, shake.effect.material.GetFloat("_OffsetX"));
         Enter(hurt, animator);
         Seconds(0.1f);
         EventManager.TriggerEvent(EventName.EVENT_GAME_END, null);

@@ -243,6 +243,21 @@ public class MenuTests : TestWorld
     }
 
     [Fact]
+    public void CharacterSelect_WithSixCharactersShowsTheLastLeftOfTheFirstAndSubmitPicksIt()
+    {
+        BootMenu();
+        var carousel = Menu.CharacterSelect.GetComponent<CharactersCarroussel>();
+        carousel.myCharacters = carousel.myCharacters.Concat(carousel.myCharacters).ToArray();
+        Seconds(0.5f);
+        Press("Submit");
+        Axis("Horizontal", -1, 1);
+        Seconds(0.5f);
+        Assert.Equal(PlayerCharacter.quickCharacter_, Centre(Menu).myCharacter);
+        Press("Submit");
+        Assert.Equal(PlayerCharacter.quickCharacter_, Game.scoringManager._currentCharacter);
+    }
+
+    [Fact]
     public void CharacterSelect_StopsAtBothEndsWithThreeCharactersAndCancelGoesBack()
     {
         MainMenuUI menu = OpenCharacterSelect();

@@ -107,6 +107,20 @@ public class QuestTests : TestWorld
         Kill(3);
         Engine.Frames(2);
         Assert.Equal(4, upgrades.Count);
+
+        // One quest for three slots, with no reward left and no default: the other slots stay
+        // empty, and completing it gives a reward of nothing and moves on.
+        KillQuest only = Quest(ENEMY_TURRET);
+        only.defaultReward = null;
+        tree.fillerQuests = new Quest[] { only };
+        tree.levels = new QuestLevel[0];
+        Game.questManager.Initialize(tree);
+        Assert.Equal(new Quest[] { only, null, null }, Tier);
+        Kill(1, ENEMY_TURRET);
+        Engine.Frames(2);
+        Assert.Equal(1, Game.questManager.palier);
+        Assert.Equal(new Quest[] { only, null, null }, Tier);
+        Assert.Equal(5, upgrades.Count);
     }
 
     static T Started<T>(int amount, bool inARow = false) where T : Quest
