@@ -20,7 +20,7 @@ public class CharactersCarroussel : MonoBehaviour
         _drawnItems = new [] 
         {
             myCharacters.Length >= 5 ? Instantiate(myCharacters[myCharacters.Length - 2]) : null,
-            myCharacters.Length >= 5 ? Instantiate(myCharacters[myCharacters.Length - 1]) : (myCharacters.Length >= 4 ? Instantiate(myCharacters[3]) : null),
+            myCharacters.Length >= 4 ? Instantiate(myCharacters[myCharacters.Length - 1]) : null,
             Instantiate(myCharacters[0]),
             myCharacters.Length >= 2 ? Instantiate(myCharacters[1]) : null,
             myCharacters.Length >= 3 ? Instantiate(myCharacters[2]) : null

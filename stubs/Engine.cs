@@ -567,14 +567,18 @@ namespace UnityEngine
         private static bool Serializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-            if (t.IsArray) return !Container(t.GetElementType()) && Serializable(t.GetElementType());
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return !Container(t.GetGenericArguments()[0]) && Serializable(t.GetGenericArguments()[0]);
+            Type item = Element(t);
+            if (item != null) return Element(item) == null && Serializable(item);
             if (typeof(Delegate).IsAssignableFrom(t) || typeof(IDictionary).IsAssignableFrom(t)) return false;
             return t.IsValueType || t.IsSerializable;
         }
 
-        /// <summary>Arrays and lists: the serializer takes no container of containers.</summary>
-        private static bool Container(Type t) { return t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
+        /// <summary>The element type of an array or list, else null: the serializer takes no container of containers.</summary>
+        private static Type Element(Type t)
+        {
+            if (t.IsArray) return t.GetElementType();
+            return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+        }
 
         private static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)
         {
