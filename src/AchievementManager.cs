@@ -60,7 +60,7 @@ public class AchievementManager : MonoBehaviour
 
        WeaponsName weapon = (WeaponsName) parameters[2];
 
-        if ((int) weapon != 0 || weapon != WeaponsName.Locked)
+        if (weapon != WeaponsName.Open || weapon != WeaponsName.Locked)
         {
             if (weapon == WeaponsName.Sword)
             {

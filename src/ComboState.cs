@@ -40,8 +40,8 @@ public class ComboState : StateMachineBehaviour
 
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        // While ComboWeapon is 3, the window stays open past its end time.
-        if (Time.time >= _comboTime && animator.GetInteger("ComboWeapon") != 3)
+        // While ComboWeapon is Boomerang, the window stays open past its end time.
+        if (Time.time >= _comboTime && animator.GetInteger("ComboWeapon") != (int)WeaponAttacks.Boomerang)
         {
             animator.SetInteger("CurrentAttackButton", -1);
             animator.SetBool("Combo", false);

@@ -132,7 +132,7 @@ public class PlayerInputs : MonoBehaviour
     private bool CanAttackWith(int slot, string reload)
     {
         return _animator.GetBool("CanAttack") && _animator.GetInteger(reload) == 0
-            && _inventory.Inventory.Length > slot && _inventory.Inventory[slot] != 0;
+            && _inventory.Inventory.Length > slot && _inventory.Inventory[slot] != WeaponsName.Open;
     }
 
     private void SetAttackInput(string input)

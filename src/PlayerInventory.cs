@@ -102,14 +102,14 @@ public class PlayerInventory : MonoBehaviour
 	{
 		Inventory = inventory;
 		OrbCheck();
-		// A slot that is not the zeroth enum value counts as a held weapon and resets that
+		// A slot that is not Open counts as a held weapon and resets that
 		// button's cooldown to one. The array needs at least two slots.
-		if (Inventory[1] != 0)
+		if (Inventory[1] != WeaponsName.Open)
 		{
 			_global.Ycooldown = Vector2.one;
 		}
 
-		if (Inventory.Length >= 3 && Inventory[2] != 0)
+		if (Inventory.Length >= 3 && Inventory[2] != WeaponsName.Open)
 		{
 			_global.Bcooldown = Vector2.one;
 		}
@@ -127,7 +127,7 @@ public class PlayerInventory : MonoBehaviour
 		
 			// Any weapon already held is dropped as its pickup prefab at the new pickup's
 			// position. A weapon with no entry in pickups throws KeyNotFoundException here.
-			if (Inventory[whichHand] != 0)
+			if (Inventory[whichHand] != WeaponsName.Open)
 			{
 				Instantiate(_pickupDic[Inventory[whichHand]], _collision.currentPickup.transform.position, Quaternion.identity,
 					_collision.currentPickup.transform.GetRootParent());
@@ -172,8 +172,8 @@ public class PlayerInventory : MonoBehaviour
 			_global.Bcooldown = Vector2.one;
 		}
 
-		// A combo with ComboWeapon 3 ends when a boomerang comes back.
-		if (_animator.GetInteger("ComboWeapon") == 3)
+		// A combo with ComboWeapon Boomerang ends when a boomerang comes back.
+		if (_animator.GetInteger("ComboWeapon") == (int)WeaponAttacks.Boomerang)
 		{
 			_animator.SetBool("Combo", false);
 		}
