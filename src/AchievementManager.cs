@@ -15,9 +15,9 @@ public class AchievementManager : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
-	    foreach (var VARIABLE in Enum.GetValues(typeof(AchievementType)))
+	    foreach (var type in Enum.GetValues(typeof(AchievementType)))
 	    {
-	        _dic.Add((AchievementType)VARIABLE, new List<int>());
+	        _dic.Add((AchievementType)type, new List<int>());
 
 	    }
 

@@ -7,14 +7,14 @@ public class ArmoryQuest : Quest
     public int amount;
     private int realAmount;
 
-    private int leftAmount;
+    private int doneAmount;
 
     private bool _roomDone;
 
     public override void Start()
     {
         base.Start();
-        leftAmount = 0;
+        doneAmount = 0;
         float multiplier = GameManager.Instance.questManager.palier < GameManager.Instance.questManager.questDifficulties.Length ?
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.palier] :
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.questDifficulties.Length - 1];
@@ -29,8 +29,8 @@ public class ArmoryQuest : Quest
     {
         if (!_roomDone)
         {
-            ++leftAmount;
-            if (leftAmount < realAmount)
+            ++doneAmount;
+            if (doneAmount < realAmount)
             {
                 EventManager.TriggerEvent(EventName.EVENT_QUEST_UPDATED, GameManager.Instance.gameObject, this);
             }
@@ -49,7 +49,7 @@ public class ArmoryQuest : Quest
 
     public override bool IsComplete()
     {
-        return leftAmount >= realAmount;
+        return doneAmount >= realAmount;
     }
 
     public override void Finish()
@@ -60,6 +60,6 @@ public class ArmoryQuest : Quest
 
     public override Vector2 GetCompletion()
     {
-        return new Vector2(leftAmount, realAmount);
+        return new Vector2(doneAmount, realAmount);
     }
 }

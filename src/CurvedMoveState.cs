@@ -23,9 +23,9 @@ public class CurvedMoveState : StateMachineBehaviour
             _rgbd = animator.GetComponent<Rigidbody2D>();
         }
 
-        float tempValue = canChooseDirection ? animator.transform.right.x * 0.1f + animator.GetFloat("Joystick X") : animator.transform.right.x; 
+        float horizontalDirection = canChooseDirection ? animator.transform.right.x * 0.1f + animator.GetFloat("Joystick X") : animator.transform.right.x; 
 
-        _dir = tempValue >= 0 ? 1 : -1;
+        _dir = horizontalDirection >= 0 ? 1 : -1;
 
         _rgbd.velocity = new Vector2(_dir * Impulse.x, Impulse.y);
     }

@@ -5,13 +5,13 @@ public class DestroyableQuest : Quest
 {
     [Header("Destroyable Quest")]
     public int amount;
-    private int leftAmount;
+    private int doneAmount;
     private int realAmount;
 
     public override void Start()
     {
         base.Start();
-        leftAmount = 0;
+        doneAmount = 0;
         float multiplier = GameManager.Instance.questManager.palier < GameManager.Instance.questManager.questDifficulties.Length ?
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.palier] :
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.questDifficulties.Length - 1];
@@ -24,8 +24,8 @@ public class DestroyableQuest : Quest
 
     void UpdateMe(params object[] parameters)
     {
-        ++leftAmount;
-        if (leftAmount < realAmount)
+        ++doneAmount;
+        if (doneAmount < realAmount)
         {
             Debug.Log(GameManager.Instance.gameObject);
             Debug.Log(this);
@@ -39,7 +39,7 @@ public class DestroyableQuest : Quest
 
     public override bool IsComplete()
     {
-        return leftAmount >= realAmount;
+        return doneAmount >= realAmount;
     }
 
     public override void Finish()
@@ -52,6 +52,6 @@ public class DestroyableQuest : Quest
 
     public override Vector2 GetCompletion()
     {
-        return new Vector2(leftAmount, realAmount);
+        return new Vector2(doneAmount, realAmount);
     }
 }

@@ -34,7 +34,7 @@ public class FlailKnight : MonoBehaviour
     #region Debug
     [ReadOnly]
     [FoldoutGroup("Debug")]
-    bool isMovingLeft;
+    bool isMovingRight;
     #endregion
 
     #region Unity Loop
@@ -42,7 +42,7 @@ public class FlailKnight : MonoBehaviour
     {
         rb = GetComponent<Rigidbody2D>();
         enemy = GetComponent<Enemy>();
-        isMovingLeft = startsMovingRight;
+        isMovingRight = startsMovingRight;
 
         for (int i = 0; i < flails.Count; i++)
         {
@@ -74,14 +74,14 @@ public class FlailKnight : MonoBehaviour
     {
         if (enemy.isFrozen) return;
 
-        if (CustomCast(isMovingLeft.ToFloat(-1, 1) * Vector2.right))
+        if (CustomCast(isMovingRight.ToFloat(-1, 1) * Vector2.right))
         {
-            isMovingLeft = !isMovingLeft;
+            isMovingRight = !isMovingRight;
         }
 
-        if (!fallsIfPit && !CustomCast(isMovingLeft.ToFloat(-1, 1) * Vector2.right + Vector2.down))
+        if (!fallsIfPit && !CustomCast(isMovingRight.ToFloat(-1, 1) * Vector2.right + Vector2.down))
         {
-            isMovingLeft = !isMovingLeft;
+            isMovingRight = !isMovingRight;
         }
 
         #region Flail Update
@@ -106,7 +106,7 @@ public class FlailKnight : MonoBehaviour
         if (enemy.isFrozen) return;
 
         //Movement
-        rb.velocity = ((isMovingLeft.ToFloat(-1, 1) * Vector2.right) * moveSpeed).WithY(rb.velocity.y);
+        rb.velocity = ((isMovingRight.ToFloat(-1, 1) * Vector2.right) * moveSpeed).WithY(rb.velocity.y);
     }
     #endregion
 

@@ -6,14 +6,14 @@ public class JanitorQuest : Quest
     [Header("Clear Room Quest")]
     public int amount;
     public bool inARow;
-    private int leftAmount;
+    private int doneAmount;
     private int realAmount;
 
     private bool cleared;
     public override void Start()
     {
         base.Start();
-        leftAmount = 0;
+        doneAmount = 0;
         float multiplier = GameManager.Instance.questManager.palier < GameManager.Instance.questManager.questDifficulties.Length ?
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.palier] :
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.questDifficulties.Length - 1];
@@ -32,8 +32,8 @@ public class JanitorQuest : Quest
             !cleared)
         {
             cleared = true;
-            ++leftAmount;
-            if (leftAmount < realAmount)
+            ++doneAmount;
+            if (doneAmount < realAmount)
             {
                 EventManager.TriggerEvent(EventName.EVENT_QUEST_UPDATED, GameManager.Instance.gameObject, this);
             }
@@ -48,7 +48,7 @@ public class JanitorQuest : Quest
     {
         if (inARow && !cleared)
         {
-            leftAmount = 0;
+            doneAmount = 0;
             EventManager.TriggerEvent(EventName.EVENT_QUEST_UPDATED, GameManager.Instance.gameObject, this);
         }
         cleared = false;
@@ -56,7 +56,7 @@ public class JanitorQuest : Quest
 
     public override bool IsComplete()
     {
-        return leftAmount >= realAmount;
+        return doneAmount >= realAmount;
     }
 
     public override void Finish()
@@ -67,6 +67,6 @@ public class JanitorQuest : Quest
 
     public override Vector2 GetCompletion()
     {
-        return new Vector2(leftAmount, realAmount);
+        return new Vector2(doneAmount, realAmount);
     }
 }

@@ -12,13 +12,13 @@ public class KillQuest : Quest
     [ShowIf("specificEnemy", true)]
     public EnemyID enemyToKill;
     public AttackFlag attackType;
-    private int leftAmount;
+    private int doneAmount;
     private int realAmount;
 
     public override void Start()
     {
         base.Start();
-        leftAmount = 0;
+        doneAmount = 0;
         float multiplier = GameManager.Instance.questManager.palier < GameManager.Instance.questManager.questDifficulties.Length ?
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.palier] :
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.questDifficulties.Length - 1];
@@ -32,8 +32,8 @@ public class KillQuest : Quest
         {
             if(Bitwise.Contains((int)attackType, (int)parameters[3]))
             {
-                ++leftAmount;
-                if (leftAmount < realAmount)
+                ++doneAmount;
+                if (doneAmount < realAmount)
                 {
                     EventManager.TriggerEvent(EventName.EVENT_QUEST_UPDATED, GameManager.Instance.gameObject, this);
                 }
@@ -47,7 +47,7 @@ public class KillQuest : Quest
 
     public override bool IsComplete()
     {
-        return leftAmount >= realAmount;
+        return doneAmount >= realAmount;
     }
 
     public override void Finish()
@@ -57,6 +57,6 @@ public class KillQuest : Quest
 
     public override Vector2 GetCompletion()
     {
-        return new Vector2(leftAmount, realAmount);
+        return new Vector2(doneAmount, realAmount);
     }
 }

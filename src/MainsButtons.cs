@@ -32,11 +32,10 @@ public class MainsButtons : CustomButtons
 
     private IEnumerator WriteText()
     {
-        var j = _contentBuffer;
-        for (int i = 0; i < j.Length; i++)
+        var content = _contentBuffer;
+        for (int i = 0; i < content.Length; i++)
         {
-            var l = j[i];
-            _text.text += l;
+            _text.text += content[i];
             yield return new WaitForSeconds(charDelay);
         }
         Finished();

@@ -21,7 +21,7 @@ public class MarioKoopa : MonoBehaviour
     #region Debug
     [ReadOnly]
     [FoldoutGroup("Debug")]
-    bool isMovingLeft;
+    bool isMovingRight;
     #endregion
 
     #region Unity Loop
@@ -29,7 +29,7 @@ public class MarioKoopa : MonoBehaviour
     {
         rb = GetComponent<Rigidbody2D>();
         enemy = GetComponent<Enemy>();
-        isMovingLeft = startsMovingRight;
+        isMovingRight = startsMovingRight;
     }
 
     // Start is called before the first frame update
@@ -43,14 +43,14 @@ public class MarioKoopa : MonoBehaviour
     {
         if (enemy.isFrozen) return;
 
-        if (CustomCast(isMovingLeft.ToFloat(-1, 1) * Vector2.right))
+        if (CustomCast(isMovingRight.ToFloat(-1, 1) * Vector2.right))
         {
-            isMovingLeft = !isMovingLeft;
+            isMovingRight = !isMovingRight;
         }
 
-        if (!fallsIfPit && !CustomCast(isMovingLeft.ToFloat(-1, 1) * Vector2.right + Vector2.down))
+        if (!fallsIfPit && !CustomCast(isMovingRight.ToFloat(-1, 1) * Vector2.right + Vector2.down))
         {
-            isMovingLeft = !isMovingLeft;
+            isMovingRight = !isMovingRight;
         }
     }
 
@@ -59,7 +59,7 @@ public class MarioKoopa : MonoBehaviour
         if (enemy.isFrozen) return;
 
         //Movement
-        rb.velocity = ((isMovingLeft.ToFloat(-1, 1) * Vector2.right) * moveSpeed).WithY(rb.velocity.y);
+        rb.velocity = ((isMovingRight.ToFloat(-1, 1) * Vector2.right) * moveSpeed).WithY(rb.velocity.y);
     }
     #endregion
 

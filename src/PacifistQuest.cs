@@ -6,7 +6,7 @@ public class PacifistQuest : Quest
     [Header("Dodge Room Quest")]
     public int amount;
     public bool inARow;
-    private int leftAmount;
+    private int doneAmount;
     private int realAmount;
 
     private bool killedThisRoom;
@@ -15,7 +15,7 @@ public class PacifistQuest : Quest
     public override void Start()
     {
         base.Start();
-        leftAmount = 0;
+        doneAmount = 0;
         float multiplier = GameManager.Instance.questManager.palier < GameManager.Instance.questManager.questDifficulties.Length ?
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.palier] :
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.questDifficulties.Length - 1];
@@ -44,8 +44,8 @@ public class PacifistQuest : Quest
         {
             if (_elligibleRoom)
             {
-                ++leftAmount;
-                if (leftAmount < realAmount)
+                ++doneAmount;
+                if (doneAmount < realAmount)
                 {
                     EventManager.TriggerEvent(EventName.EVENT_QUEST_UPDATED, GameManager.Instance.gameObject, this);
                 }
@@ -59,7 +59,7 @@ public class PacifistQuest : Quest
         {
             if (inARow)
             {
-                leftAmount = 0;
+                doneAmount = 0;
                 EventManager.TriggerEvent(EventName.EVENT_QUEST_UPDATED, GameManager.Instance.gameObject, this);
             }
         }
@@ -70,7 +70,7 @@ public class PacifistQuest : Quest
 
     public override bool IsComplete()
     {
-        return leftAmount >= realAmount;
+        return doneAmount >= realAmount;
     }
 
     public override void Finish()
@@ -82,6 +82,6 @@ public class PacifistQuest : Quest
 
     public override Vector2 GetCompletion()
     {
-        return new Vector2(leftAmount, realAmount);
+        return new Vector2(doneAmount, realAmount);
     }
 }

@@ -26,7 +26,7 @@ public class QuestTextScript : MonoBehaviour
     public ParticleSystem particle;
 
     public int textIndex;
-    int leftAmount;
+    int doneAmount;
 
     private bool firstTime = true;
     bool isCompleted;

@@ -5,13 +5,13 @@ public class RoomCollectableQuest : Quest
 {
     [Header("Room Collectables Quest")]
     public int amount;
-    private int leftAmount;
+    private int doneAmount;
     private int realAmount;
 
     public override void Start()
     {
         base.Start();
-        leftAmount = 0;
+        doneAmount = 0;
         float multiplier = GameManager.Instance.questManager.palier < GameManager.Instance.questManager.questDifficulties.Length ?
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.palier] :
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.questDifficulties.Length - 1];
@@ -23,8 +23,8 @@ public class RoomCollectableQuest : Quest
 
     void UpdateMe(params object[] parameters)
     {
-        ++leftAmount;
-        if (leftAmount < realAmount)
+        ++doneAmount;
+        if (doneAmount < realAmount)
         {
             EventManager.TriggerEvent(EventName.EVENT_QUEST_UPDATED, GameManager.Instance.gameObject, this);
         }
@@ -36,7 +36,7 @@ public class RoomCollectableQuest : Quest
 
     public override bool IsComplete()
     {
-        return leftAmount >= realAmount;
+        return doneAmount >= realAmount;
     }
 
     public override void Finish()
@@ -48,6 +48,6 @@ public class RoomCollectableQuest : Quest
 
     public override Vector2 GetCompletion()
     {
-        return new Vector2(leftAmount, realAmount);
+        return new Vector2(doneAmount, realAmount);
     }
 }

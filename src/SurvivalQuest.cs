@@ -6,7 +6,7 @@ public class SurvivalQuest : Quest
     [Header("No Damage Room")]
     public int amount;
     public bool inARow;
-    private int leftAmount;
+    private int doneAmount;
     private int realAmount;
 
     private bool hitThisRoom;
@@ -14,7 +14,7 @@ public class SurvivalQuest : Quest
     public override void Start()
     {
         base.Start();
-        leftAmount = 0;
+        doneAmount = 0;
         float multiplier = GameManager.Instance.questManager.palier < GameManager.Instance.questManager.questDifficulties.Length ?
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.palier] :
             GameManager.Instance.questManager.questDifficulties[GameManager.Instance.questManager.questDifficulties.Length - 1];
@@ -33,8 +33,8 @@ public class SurvivalQuest : Quest
     {
         if (!hitThisRoom)
         {
-            ++leftAmount;
-            if (leftAmount < realAmount)
+            ++doneAmount;
+            if (doneAmount < realAmount)
             {
                 EventManager.TriggerEvent(EventName.EVENT_QUEST_UPDATED, GameManager.Instance.gameObject, this);
             }
@@ -47,7 +47,7 @@ public class SurvivalQuest : Quest
         {
             if (inARow)
             {
-                leftAmount = 0;
+                doneAmount = 0;
                 EventManager.TriggerEvent(EventName.EVENT_QUEST_UPDATED, GameManager.Instance.gameObject, this);
             }
         }
@@ -56,7 +56,7 @@ public class SurvivalQuest : Quest
 
     public override bool IsComplete()
     {
-        return leftAmount >= realAmount;
+        return doneAmount >= realAmount;
     }
 
     public override void Finish()
@@ -67,6 +67,6 @@ public class SurvivalQuest : Quest
 
     public override Vector2 GetCompletion()
     {
-        return new Vector2(leftAmount, realAmount);
+        return new Vector2(doneAmount, realAmount);
     }
 }

@@ -25,8 +25,8 @@ public class ThreeWay : MarioKoopa
     {
         foreach(GameObject canon in canons)
         {
-            var obj = Instantiate(bonePrefab, canon.transform.position, Quaternion.identity, GameManager.Instance.dynamicObjects);
-            obj.GetComponent<Rigidbody2D>().AddForce(canon.transform.up * fireForce,ForceMode2D.Impulse);
+            var bone = Instantiate(bonePrefab, canon.transform.position, Quaternion.identity, GameManager.Instance.dynamicObjects);
+            bone.GetComponent<Rigidbody2D>().AddForce(canon.transform.up * fireForce,ForceMode2D.Impulse);
         }
     }
 }

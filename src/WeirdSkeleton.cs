@@ -47,7 +47,7 @@ public class WeirdSkeleton : MonoBehaviour
     #region Debug
     [ReadOnly]
     [FoldoutGroup("Debug")]
-    bool isMovingLeft;
+    bool isMovingRight;
     [ReadOnly]
     [FoldoutGroup("Debug")]
     public bool playerOnSight;
@@ -61,7 +61,7 @@ public class WeirdSkeleton : MonoBehaviour
     {
         rb = GetComponent<Rigidbody2D>();
         enemy = GetComponent<Enemy>();
-        isMovingLeft = !startsMovingLeft;
+        isMovingRight = !startsMovingLeft;
     }
 
     // Update is called once per frame
@@ -75,14 +75,14 @@ public class WeirdSkeleton : MonoBehaviour
 
     void MovementUpdate()
     {
-        if (CustomCast(isMovingLeft.ToFloat(-1, 1) * Vector2.right))
+        if (CustomCast(isMovingRight.ToFloat(-1, 1) * Vector2.right))
         {
-            isMovingLeft = !isMovingLeft;
+            isMovingRight = !isMovingRight;
         }
 
-        if (!fallsIfPit && !CustomCast(isMovingLeft.ToFloat(-1, 1) * Vector2.right + Vector2.down))
+        if (!fallsIfPit && !CustomCast(isMovingRight.ToFloat(-1, 1) * Vector2.right + Vector2.down))
         {
-            isMovingLeft = !isMovingLeft;
+            isMovingRight = !isMovingRight;
         }
     }
 
@@ -106,12 +106,12 @@ public class WeirdSkeleton : MonoBehaviour
         }
 
         actualFireCooldown = fireCooldown;
-        bool isGoingLeft = transform.position.x < GameManager.Instance.player.transform.position.x;
+        bool isGoingRight = transform.position.x < GameManager.Instance.player.transform.position.x;
 
-        Vector2 offset = transform.position + new Vector3(isGoingLeft.ToFloat(-1, 1) * projectileSpawnOffset.x, projectileSpawnOffset.y, 0);
+        Vector2 spawnPosition = transform.position + new Vector3(isGoingRight.ToFloat(-1, 1) * projectileSpawnOffset.x, projectileSpawnOffset.y, 0);
 
-        var obj = Instantiate(bonePrefab, offset, Quaternion.identity, GameManager.Instance.dynamicObjects);
-        obj.GetComponent<Rigidbody2D>().velocity = isGoingLeft.ToFloat(-1, 1) * Vector2.right * forwardFireForce + Vector2.up * upwardsFireForce;
+        var bone = Instantiate(bonePrefab, spawnPosition, Quaternion.identity, GameManager.Instance.dynamicObjects);
+        bone.GetComponent<Rigidbody2D>().velocity = isGoingRight.ToFloat(-1, 1) * Vector2.right * forwardFireForce + Vector2.up * upwardsFireForce;
 
     }
 
@@ -120,7 +120,7 @@ public class WeirdSkeleton : MonoBehaviour
         if (enemy.isFrozen) return;
 
         //Movement
-        rb.velocity = ((isMovingLeft.ToFloat(-1, 1) * Vector2.right) * moveSpeed).WithY(rb.velocity.y);
+        rb.velocity = ((isMovingRight.ToFloat(-1, 1) * Vector2.right) * moveSpeed).WithY(rb.velocity.y);
     }
     #endregion
 
