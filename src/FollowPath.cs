@@ -63,7 +63,7 @@ public class FollowPath : MonoBehaviour {
 
     public void RoomChanged(object[] parameters)
     {
-        if (parameters[2] == (object)rootController.thisRoom && path.Count!=1)
+        if (parameters[2] == rootController.thisRoom && path.Count!=1)
         {
             EventManager.StopListening(EventName.EVENT_GAME_ROOM_CHANGED, RoomChanged);
             GoToNextTarget();

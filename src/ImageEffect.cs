@@ -57,7 +57,7 @@ public class CameraEffects : MonoBehaviour
 		{
 			foreach (var ev in triggerEvents)
 			{
-				EventManager.StartListening(ev, new Action<object[]>(Trigger));
+				EventManager.StartListening(ev, Trigger);
 			}
 		}
 	}
@@ -104,7 +104,7 @@ public class CameraEffects : MonoBehaviour
 		{
 			foreach (var ev in triggerEvents)
 			{
-				EventManager.StopListening(ev, new Action<object[]>(Trigger));
+				EventManager.StopListening(ev, Trigger);
 			}
 		}
 	}

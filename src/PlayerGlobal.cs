@@ -98,7 +98,7 @@ public class PlayerGlobal : MonoBehaviour
 		}
 		
 		// The camera keeps its own z and sits 2 units below the player's start point.
-		Camera.main.transform.position = ((Vector2)startPos).WithRelativeY(-2f).WithZ(Camera.main.transform.position.z);
+		Camera.main.transform.position = startPos.WithRelativeY(-2f).WithZ(Camera.main.transform.position.z);
 		transform.position = ((Vector3)startPos).WithZ(0f);
 
 		// Each Start makes a new RunUpgrades instance, so no upgrades carry over from an earlier
