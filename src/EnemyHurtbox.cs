@@ -56,12 +56,12 @@ public class EnemyHurtbox : MonoBehaviour
 
     void HitBoxDetectedEnter(PlayerHitbox playerHitbox)
     {
-        if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.DAMAGE)) // Dmg flag 
+        if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.DAMAGE))
         {
             enemy.TakeDamage(playerHitbox.HitboxProperty.DamageValue, playerHitbox.HitboxProperty.MyWeapon, playerHitbox.HitboxProperty.MyAttack);
         }
 
-        if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.FREEZE)) // Freeze flag
+        if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.FREEZE))
         {
             enemy.Freeze();
         }
@@ -69,17 +69,17 @@ public class EnemyHurtbox : MonoBehaviour
 
     void HitBoxDetectedStay(PlayerHitbox playerHitbox)
     {
-            if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.ATTRACT)) // Attract flag (monsters toward the player)
+            if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.ATTRACT)) // monsters toward the player
             {
                 enemy.BeAttracted(GameManager.Instance.player.transform, playerHitbox.HitboxProperty.AttractForce);
             }
             
-            if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.DRAG)) // Attract flag (monsters toward the hitbox attach point)
+            if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.DRAG)) // monsters toward the hitbox attach point
             {
                 enemy.BeAttracted(playerHitbox.transform, playerHitbox.HitboxProperty.DragForce);
             }
 
-            if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.KNOCKBACK)) // Knockback flag
+            if (Bitwise.Contains((int)playerHitbox.HitboxProperty.HitboxType, (int)HitboxFlag.KNOCKBACK))
             {
                 enemy.BeKnockedBack(playerHitbox.HitboxProperty.KnockbackForce, playerHitbox.HitboxProperty.KnockbackDirection * playerHitbox.transform.right.x);
             }
